@@ -1,0 +1,40 @@
+using Pics.Controllers.Progress;
+using UnityEngine;
+
+namespace Pics.Controllers.Pool
+{
+    /// <summary>
+    /// Pool of people entries; returned entries are reset to default values before being reparented
+    /// and hidden.
+    /// </summary>
+    public class PeopleControllerPool : BasePool<PeopleController>
+    {
+        public PeopleControllerPool(GameObject prefab, RectTransform parent, int defaultCount) : base(prefab, parent,
+            defaultCount)
+        {
+        }
+
+        public PeopleController CreatePop()
+        {
+            return Pop();
+        }
+
+        public void DeletePush(PeopleController peopleController)
+        {
+            peopleController.DefaultValue();
+            SetParrent(peopleController);
+            Push(peopleController);
+        }
+
+        public override void SetParrent(PeopleController tempT)
+        {
+            tempT.SetParent(RectTransform);
+        }
+
+        protected override void SetActive(PeopleController tempT, bool active)
+        {
+            // Toggles the whole GameObject, so a hidden entry stops updating as well as drawing.
+            tempT.gameObject.SetActive(active);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using SimpleJSON;
+using UnityEngine;
+
+namespace Pics.Models
+{
+	public class Cross
+	{
+		private string _jsonString;
+		public Cross(string jsonString)
+		{
+			_jsonString = jsonString;
+			// Expects a "response" object holding appStoreUrl and a "badge" object with the icon,
+			// text and colour.
+			var json = JSONNode.Parse(jsonString)["response"];
+			UrlStore = json["appStoreUrl"].Value;
+			json = json["badge"];
+			UrlIcon = json["appIconUrl"].Value;
+			PromoText = json["promoText"].Value;
+			Color color;
+			try
+			{
+				// Blue is used only when this call throws.
+				ColorUtility.TryParseHtmlString(json["backgroundColor"].Value, out color);
+			}
+			catch (System.Exception)
+			{
+				color = Color.blue;
+			}
+			HeaderColor = color;
+		}
+
+		public string UrlStore
+		{
+			get;
+		}
+		public string UrlIcon
+		{
+			get;
+		}
+		public Color HeaderColor
+		{
+			get;
+			private set;
+		}
+		public string PromoText
+		{
+			get;
+		}
+
+		/// <summary>
+		/// Returns the raw JSON given to the constructor, so it can be stored and parsed again.
+		/// </summary>
+		public override string ToString()
+		{
+			return _jsonString;
+		}
+	}
+}
