@@ -1,5 +1,4 @@
 using System.Collections;
-using Pics.Controllers.Checker;
 using UnityEngine;
 
 namespace Pics.Models

@@ -21,7 +21,7 @@ namespace Pics.Controllers.Main
 	using Pics.Views;
 	using UnityEngine;
 	using UnityEngine.Purchasing;
-	using UnityEngine.Purchasing.IAPButton;
+	using static UnityEngine.Purchasing.IAPButton;
 	using UnityEngine.SocialPlatforms;
 	using UnityEngine.UI;
 
@@ -487,7 +487,7 @@ namespace Pics.Controllers.Main
 							});
 							// Input is released after a delay rather than at once, presumably to
 							// cover the screen transition.
-							_sequenceInterrupter.NotPressedDelay();
+							_sequenceInterrupter.NotPressedDelay(_screensControllers.Duration);
 						});
 					},
 					pack.PackView.JacketPackRectTransform,

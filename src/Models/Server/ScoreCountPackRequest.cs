@@ -16,7 +16,7 @@ namespace Pics.Models.Server
         private Action _onFailure;
         private string _idPack;
 
-        public ScoreCountPackRequest(string idPack, int minScore, Action<int> onSuccess, Action onFailure)
+        public ScoreCountPackRequest(string idPack, int minScore, Action<int> onSuccess, Action onFailure = null)
         {
             _idPack = idPack;
             _minScore = minScore;
