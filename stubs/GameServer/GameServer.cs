@@ -33,7 +33,6 @@ namespace Pics.Stubs
 
         public class Profile
         {
-            public string Platform { get; set; }
             public string State { get; set; } = "";
             public Dictionary<string, int> Scores { get; set; } = new Dictionary<string, int>();
         }
@@ -137,7 +136,7 @@ namespace Pics.Stubs
             {
                 case "create":
                     session = Guid.NewGuid().ToString("N");
-                    _store.Profiles[session] = new Profile { Platform = p["platform"] };
+                    _store.Profiles[session] = new Profile();
                     Save();
                     return Response(session);
                 case "oauth":

@@ -6,17 +6,16 @@ using UnityEngine;
 namespace Pics.Controllers.Character
 {
     /// <summary>
-    /// The letter on a tile: a TextMeshProUGUI on the same object, scaled in and out with DOTween.
+    /// The letter on a tile (its Text, set in the inspector), scaled in and out with DOTween. This
+    /// object sits directly on the tile's jacket.
     /// </summary>
+    [RequireComponent(typeof(TextMeshProUGUI))]
     public class CharacterController : MonoBehaviour
     {
         public float Duration = 0.2f;
-
-        private TextMeshProUGUI _text;
+        public TextMeshProUGUI Text;
 
         public char Letter { get; private set; } = ' ';
-
-        private TextMeshProUGUI Text => _text != null ? _text : _text = GetComponent<TextMeshProUGUI>();
 
         public void SetCharacter(char letter)
         {
@@ -30,12 +29,11 @@ namespace Pics.Controllers.Character
         }
 
         /// <summary>
-        /// The letter takes the size of the tile it sits on (its parent, sized by SetSize).
+        /// The letter takes the size of the jacket it sits on (sized by SetSize).
         /// </summary>
         public void SetSizeLitterTransform()
         {
-            RectTransform rectTransform = (RectTransform)transform;
-            rectTransform.sizeDelta = ((RectTransform)transform.parent).sizeDelta;
+            ((RectTransform)Text.transform).sizeDelta = ((RectTransform)transform.parent).sizeDelta;
         }
 
         public void Default()

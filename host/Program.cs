@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Pics.Controllers;
+using Pics.Controllers.Dialog;
+using Pics.Controllers.Screens;
+using Pics.Stubs;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Pics.Host
+{
+    /// <summary>
+    /// Plays the engine's part: starts the game-server stand-in, points the game's hosts at it, runs
+    /// the loading scene, then reads the player's touches as typed commands, one a line.
+    /// </summary>
+    public static class Program
+    {
+        public static GameServer Server;
+
+        public static void Main()
+        {
+            Start();
+            string line;
+            while (!Application.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+                Do(line);
+            Engine.SendApplicationQuit();
+            Server.Stop();
+        }
+
+        /// <summary>Starts the server and the loading scene, and runs until the main scene is up.</summary>
+        public static void Start()
+        {
+            Server = GameServer.Start(Path.Combine(Application.persistentDataPath, "server.json"));
+            var address = "=127.0.0.1:" + Server.Port;
+            Environment.SetEnvironmentVariable("PICS_HOSTS", "pics.test" + address + ",google.com" + address);
+            Scenes.Register();
+            Scenes.Loading();
+            Engine.RunUntil(() => Object.FindObjectsOfType(typeof(Controllers.Main.MainController)).Length > 0, 30);
+            Engine.Run(3);
+        }
+
+        /// <summary>Runs one command; what the game shows and prints goes to the console.</summary>
+        public static void Do(string line)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            switch (words[0])
+            {
+                case "press":
+                    Press(words[1], words.Skip(2).ToArray());
+                    Engine.Run(1);
+                    break;
+                case "tap":
+                    var picture = (HiddenPictureController) Object.FindObjectsOfType(typeof(HiddenPictureController))[0];
+                    picture.OnPointerDown(new PointerEventData {position = new Vector2(float.Parse(words[1]), float.Parse(words[2]))});
+                    Engine.Run(1);
+                    break;
+                case "back":
+                    Input.PressKey(KeyCode.Escape);
+                    Engine.Run(1);
+                    break;
+                case "wait":
+                    Engine.Run(float.Parse(words[1]));
+                    break;
+                case "screen":
+                    Screen();
+                    break;
+                default:
+                    Console.WriteLine("commands: press <Component>.<Method> [n] [args], tap <x> <y>, back, wait <s>, screen, quit");
+                    break;
+            }
+        }
+
+        /// <summary>Calls a public handler on the n-th active component of that type, as its button does.</summary>
+        private static void Press(string target, string[] args)
+        {
+            var names = target.Split('.');
+            var index = args.Length > 0 && int.TryParse(args[0], out var n) ? n : 0;
+            var components = Object.FindObjectsOfType(typeof(MonoBehaviour)).Where(c => c.GetType().Name == names[0]).ToArray();
+            if (index >= components.Length)
+            {
+                Console.WriteLine($"no active {names[0]} #{index}");
+                return;
+            }
+            var values = args.Skip(args.Length > 0 && int.TryParse(args[0], out _) ? 1 : 0).ToArray();
+            var method = components[index].GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .First(m => m.Name == names[1] && m.GetParameters().Length >= values.Length);
+            var parameters = method.GetParameters().Select((p, i) => i < values.Length
+                ? Convert.ChangeType(values[i], p.ParameterType)
+                : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+            method.Invoke(components[index], parameters);
+        }
+
+        /// <summary>Prints the open screen, the dialogs on the stack and every visible text.</summary>
+        public static void Screen()
+        {
+            Console.WriteLine("screen: " + ScreensControllers.Instance.Current);
+            foreach (var dialog in DialogController.Instance.Stack) Console.WriteLine("dialog: " + dialog.GetType().Name);
+            foreach (var graphic in Object.FindObjectsOfType(typeof(Graphic)).Cast<Graphic>())
+            {
+                var text = graphic is TMP_Text tmp ? tmp.text : graphic is Text plain ? plain.text : null;
+                if (!string.IsNullOrEmpty(text))
+                    Console.WriteLine($"  {graphic.transform.parent?.name}/{graphic.name}: {text}");
+            }
+        }
+    }
+}

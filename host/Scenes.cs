@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Pics.Controllers;
+using Pics.Controllers.Character;
+using Pics.Controllers.Dialog;
+using Pics.Controllers.Dialog.BuyMoney;
+using Pics.Controllers.Dialog.Friends;
+using Pics.Controllers.Dialog.ProgressLoadPack;
+using Pics.Controllers.Game;
+using Pics.Controllers.Initialize;
+using Pics.Controllers.LoadPackSprite;
+using Pics.Controllers.Main;
+using Pics.Controllers.Pool;
+using Pics.Controllers.Progress;
+using Pics.Controllers.Screens;
+using Pics.Controllers.Scroll;
+using Pics.Controllers.Setting;
+using Pics.Controllers.TwoImage;
+using Pics.Models;
+using Pics.Views;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using CharacterController = Pics.Controllers.Character.CharacterController;
+
+namespace Pics.Host
+{
+    /// <summary>
+    /// The two scenes of the game, built as their scene files would hold them: "loading", which
+    /// installs the data and loads "101pics", the main scene with the menu, the progress screen,
+    /// the game screen, the dialogs and the pools.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string Main = "101pics";
+
+        private static readonly Dictionary<string, Type> Kinds = new Dictionary<string, Type>
+        {
+            {"DialogController.PurchasedDialog", typeof(PurchasedDialogController)},
+            {"DialogController.LanguageSettingDialog", typeof(LanguageSettingDialogController)},
+            {"DialogController.SettingDialog", typeof(SettingDialogController)},
+            {"DialogController.ProgressLoadPackDialog", typeof(ProgressLoadPackController)},
+            {"DialogController.BuyMoneyDialog", typeof(BuyMoneyController)},
+            {"DialogController.ErrorDialog", typeof(ErrorDialogController)},
+            {"DialogController.MoneyDialog", typeof(MoneyDialogController)},
+            {"DialogController.BuySkip", typeof(BuySkipController)},
+            {"DialogController.HintDialog", typeof(HintDialogController)},
+            {"DialogController.FriendsDialog", typeof(FriendsDialogController)},
+            {"DialogController.PromoDialog", typeof(PromoDialog)},
+            {"DialogController.UniversalDialogView", typeof(UniversalDialog)},
+            {"DialogController.BeggarDialogView", typeof(BeggarDialogController)},
+            {"MainController.PrefabTutorial", typeof(TutorialController)},
+            {"GameController.Tutorial", typeof(TutorialController)},
+            {"CharacterJacketController.Character", typeof(CharacterController)},
+            {"PoolController.PicturePrefab", typeof(PictureController)},
+            {"PoolController.MoneyPrefab", typeof(StarToMoneyController)},
+            {"PoolController.PackPrefab", typeof(PackView)},
+            {"PoolController.WavePrefab", typeof(WaveController)},
+            {"PoolController.JacketPrefab", typeof(CharacterJacketController)},
+            {"PoolController.FriendPrefab", typeof(FriendController)},
+            {"PoolController.PeoplePrefab", typeof(PeopleController)},
+        };
+
+        /// <summary>Controllers that a scene holds once, however many fields point at them.</summary>
+        private static bool IsShared(Type type)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UnitySingleton<>)) return true;
+            return type == typeof(Header) || type == typeof(ProgressController) || type == typeof(CrossPromo)
+                   || type == typeof(ScrollVerticalGridPackController) || type == typeof(ScrollHorizontalPackController)
+                   || type == typeof(SocialController);
+        }
+
+        public static void Register()
+        {
+            SceneManager.Register("loading", Loading);
+            SceneManager.Register(Main, MainScene);
+        }
+
+        public static void Loading()
+        {
+            var scene = new SceneBuilder("loading", Kinds, new HashSet<string>(), IsShared, Values);
+            scene.Get<GlobalSettings>();
+            scene.Get<LoadSceneController>();
+            scene.Activate();
+        }
+
+        public static void MainScene()
+        {
+            var scene = new SceneBuilder(Main, Kinds, new HashSet<string>(Kinds.Keys.Where(k => !k.StartsWith("Char"))),
+                IsShared, Values);
+            ((RectTransform) scene.Root.transform).sizeDelta = new Vector2(1080, 1920);
+            var screens = scene.Get<ScreensControllers>();
+            scene.Get<Setting>();
+            scene.Get<Header>();
+            scene.Get<MoneyAmountText>().transform.SetParent(scene.Get<Header>().transform, false);
+            Under(screens.GameScreen, scene.Get<GameController>());
+            scene.Get<ProgressController>();
+            Under(screens.MainScreen, scene.Get<ScrollVerticalGridPackController>(),
+                scene.Get<ScrollHorizontalPackController>(), scene.Get<CrossPromo>());
+            foreach (var type in new[] {typeof(GlobalSettings), typeof(CountTimeActiveGame), typeof(ColorsPaletteController),
+                         typeof(ImageCacheController), typeof(HardwareButtons), typeof(DialogController)})
+                scene.Get(type);
+            var pools = scene.Get<PoolController>();
+            pools.PictureParent = scene.Get<GameController>().BodyPanelRectTransform;
+            pools.JacketParent = scene.Get<GameController>().BodyPanelRectTransform;
+            pools.PackParent = scene.Get<ScrollVerticalGridPackController>().Content;
+            pools.PeopleParent = scene.Get<ProgressController>().PeopleParent;
+            pools.MoneyParent = (RectTransform) screens.GameScreen.transform;
+            var initialized = scene.Get<Initialized>();
+            initialized.Initializeds = new List<GameObject>
+            {
+                scene.Get<GameController>().gameObject, scene.Get<HardwareButtons>().gameObject,
+                scene.Get<MainController>().gameObject
+            };
+            scene.Activate();
+        }
+
+        private static void Under(Component parent, params Component[] children)
+        {
+            foreach (var child in children) child.transform.SetParent(parent.transform, false);
+        }
+
+        /// <summary>The inspector values of each component, set after its fields are wired.</summary>
+        private static void Values(SceneBuilder scene, Component component)
+        {
+            switch (component)
+            {
+                case LoadSceneController load:
+                    load.ProcentLoad = 10;
+                    load.Slider.maxValue = 101;
+                    break;
+                case ColorsPaletteController palette:
+                    palette.ListColors = Enumerable.Range(0, 15).Select(i => new Color(i / 15f, 1 - i / 15f, 0.5f, 1)).ToArray();
+                    break;
+                case CountTimeActiveGame time:
+                    time.SecondsAchiev = new[] {300, 900, 1800};
+                    time.AddSecond = 60;
+                    break;
+                case ImageCacheController cache:
+                    cache.MaxCountImage = 10;
+                    break;
+                case PoolController pools:
+                    pools.PictureCount = 2;
+                    pools.MoneyCount = 5;
+                    pools.PackCount = 8;
+                    pools.WaveCount = 2;
+                    pools.JacketCount = 24;
+                    pools.FriendCount = 4;
+                    pools.PeopleCount = 5;
+                    break;
+                case GameController game:
+                    game.TimeDelayScoreCountShow = 2;
+                    break;
+                case CharacterJacketController tile:
+                    tile.NoActivityColors = ColorsPaletteController.Colors.ItemColor2;
+                    tile.BlockActivityColor = ColorsPaletteController.Colors.ItemColor3;
+                    tile.SuccesActivityColor = ColorsPaletteController.Colors.ItemColor4;
+                    tile.FalseVictoryColor = ColorsPaletteController.Colors.ItemColor5;
+                    tile.BackgroundColor = ColorsPaletteController.Colors.ItemColor6;
+                    break;
+                case StepsController steps:
+                    steps.Steps = scene.Many<StepController>(steps, 3, "Step");
+                    break;
+                case LanguageSettingDialogController languages:
+                    var keys = new[] {"en", "ru", "de", "fr", "pt", "es", "it"};
+                    languages.ImageLanguages = scene.Many<ImageLanguage>(languages, keys.Length, "Language");
+                    for (var i = 0; i < keys.Length; i++) languages.ImageLanguages[i].Key = keys[i];
+                    languages.Positions = keys.Select((k, i) => new Vector2(0, -100 * i)).ToArray();
+                    break;
+                case BuyMoneyController shop:
+                    shop.Buttons = scene.Many<ButtonController>(shop, 8, "Button");
+                    for (var i = 0; i < 8; i++) shop.Buttons[i].Id = i;
+                    shop.IapButtons = Enumerable.Range(0, 6).Select(i =>
+                        Store(scene, shop.Buttons[i + 2], "coins_" + (i + 1), shop, shop.Buttons[i + 2])).ToArray();
+                    var promo = shop.Buttons[1].gameObject.AddComponent<IapController>();
+                    promo.IapButtons = Enumerable.Range(0, 7).Select(i =>
+                        Store(scene, shop.Buttons[1], "promo_" + (i + 1), shop, shop.Buttons[1])).ToArray();
+                    shop.ShowTimeShare = 2;
+                    break;
+                case PromoDialog promoDialog:
+                    promoDialog.CountMoney = new[] {200, 500, 1200, 2600, 5600, 12000, 26000};
+                    promoDialog.IapControllers = Enumerable.Range(0, 7).Select(i =>
+                        Store(scene, promoDialog, "promo_" + (i + 1), promoDialog, null)).ToArray();
+                    break;
+                case BuySkipController skip:
+                    Wire(skip.IapButton, "skip", skip, nameof(skip.TrueProduct), nameof(skip.TrueBuy), nameof(skip.FalseBuy));
+                    break;
+                case HintDialogController hint:
+                    Wire(hint.IapButton, "skip", hint, nameof(hint.TrueProduct), nameof(hint.SkipOnClick), nameof(hint.SkipFalse));
+                    break;
+            }
+        }
+
+        /// <summary>A store button under parent; its purchase reaches the dialog and the coin button.</summary>
+        private static IAPButton Store(SceneBuilder scene, Component parent, string product, Component dialog,
+            ButtonController button)
+        {
+            var iap = scene.Many<IAPButton>(parent, 1, product)[0];
+            if (dialog is PromoDialog promo)
+                Wire(iap, product, promo, nameof(promo.TrueProduct), nameof(promo.BuyTrue), nameof(promo.BuyFalse));
+            else
+            {
+                Wire(iap, product, dialog, nameof(BuyMoneyController.TrueProduct), null, null);
+                Wire(iap, product, button, null, nameof(button.OnPurchaseComplete), nameof(button.OnPurchaseFailed));
+            }
+            return iap;
+        }
+
+        private static void Wire(IAPButton iap, string product, Component target, string product0, string complete, string failed)
+        {
+            iap.productId = product;
+            if (product0 != null) iap.AddPurchaseComplete(target, product0);
+            if (complete != null) iap.AddPurchaseComplete(target, complete);
+            if (failed != null) iap.AddPurchaseFailed(target, failed);
+        }
+    }
+}
