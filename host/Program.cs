@@ -3,14 +3,17 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Pics.Controllers;
+using Pics.Controllers.Character;
 using Pics.Controllers.Dialog;
 using Pics.Controllers.Screens;
 using Pics.Stubs;
+using Pics.Views;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using State = Pics.Controllers.Character.CharacterJacketController.StateCharacter;
 
 namespace Pics.Host
 {
@@ -89,11 +92,18 @@ namespace Pics.Host
             }
             var values = args.Skip(args.Length > 0 && int.TryParse(args[0], out _) ? 1 : 0).ToArray();
             var method = components[index].GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .First(m => m.Name == names[1] && m.GetParameters().Length >= values.Length);
+                .FirstOrDefault(m => m.Name == names[1] && m.GetParameters().Length >= values.Length);
+            if (method == null)
+            {
+                Console.WriteLine($"no public method {target} for {values.Length} values");
+                return;
+            }
             var parameters = method.GetParameters().Select((p, i) => i < values.Length
                 ? Convert.ChangeType(values[i], p.ParameterType)
                 : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
-            method.Invoke(components[index], parameters);
+            // As a button's handler in Unity, an exception is logged and the game goes on.
+            try { method.Invoke(components[index], parameters); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine($"[engine] exception in {target}: {e.InnerException}"); }
         }
 
         /// <summary>Prints the open screen, the dialogs on the stack and every visible text.</summary>
@@ -101,10 +111,27 @@ namespace Pics.Host
         {
             Console.WriteLine("screen: " + ScreensControllers.Instance.Current);
             foreach (var dialog in DialogController.Instance.Stack) Console.WriteLine("dialog: " + dialog.GetType().Name);
+            // Pack tiles per list in layout order, "index:title" with the index `press PackView.OnClick` takes.
+            var packs = Object.FindObjectsOfType(typeof(PackView)).Cast<PackView>().ToList();
+            foreach (var list in packs.Where(p => p.Packages != null).GroupBy(p => p.transform.parent?.parent?.name))
+                Console.WriteLine(list.Key + ": " + string.Join(", ", list.OrderBy(p => -p.JacketPackRectTransform.anchoredPosition.y)
+                    .ThenBy(p => p.JacketPackRectTransform.anchoredPosition.x).Select(p => packs.IndexOf(p) + ":" + p.Packages.Title)));
+            foreach (var pointer in Object.FindObjectsOfType(typeof(TutorialController)).Cast<Component>())
+                Console.WriteLine("pointer under " + pointer.transform.parent?.name);
+            // Letter tiles: "index:letter" in row order, the index is the one `press` takes; (x) is used.
+            var tiles = Object.FindObjectsOfType(typeof(CharacterJacketController)).Cast<CharacterJacketController>().ToList();
+            foreach (var pool in new[] {false, true})
+            {
+                var row = tiles.Where(t => (t.CurrentStateCharacter == State.Chars) == pool && t.CurrentStateCharacter != State.EmptyBackTwin)
+                    .OrderBy(t => t.Jacket.transform.GetSiblingIndex()).Select(t => tiles.IndexOf(t) + ":" + (t.CurrentStateCharacter == State.Back ? "<"
+                        : t.CharPressed || !t.ActivityOnClick ? $"({t.GetChar()})" : t.GetChar() == ' ' ? "_" : t.GetChar().ToString()));
+                if (row.Any()) Console.WriteLine((pool ? "pool: " : "answer: ") + string.Join(" ", row));
+            }
             foreach (var graphic in Object.FindObjectsOfType(typeof(Graphic)).Cast<Graphic>())
             {
                 var text = graphic is TMP_Text tmp ? tmp.text : graphic is Text plain ? plain.text : null;
-                if (!string.IsNullOrEmpty(text))
+                if (!string.IsNullOrEmpty(text) && !new[] {graphic.transform, graphic.transform.parent}
+                        .Any(t => t?.GetComponent<CharacterController>() != null))
                     Console.WriteLine($"  {graphic.transform.parent?.name}/{graphic.name}: {text}");
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -53,6 +54,10 @@ namespace Pics.Host
                 ? gameObject.transform
                 : gameObject.AddComponent(type);
             if (_isShared(type)) _shared[type] = component;
+            // A pooled prefab's root is its jacket: the pool moves and hides the whole object.
+            if (parent == Prefabs)
+                foreach (var field in type.GetFields().Where(f => f.Name.StartsWith("Jacket")))
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? gameObject : (object) gameObject.transform);
             Wire(component);
             return component;
         }

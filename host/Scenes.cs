@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pics.Controllers;
+using Pics.Controllers.Animation;
 using Pics.Controllers.Character;
 using Pics.Controllers.Dialog;
 using Pics.Controllers.Dialog.BuyMoney;
@@ -93,13 +94,21 @@ namespace Pics.Host
                 IsShared, Values);
             ((RectTransform) scene.Root.transform).sizeDelta = new Vector2(1080, 1920);
             var screens = scene.Get<ScreensControllers>();
-            scene.Get<Setting>();
+            // The store's catalog: each coin product at the price of its coin tier.
+            var dollars = scene.Get<Setting>().MoneyDollars;
+            var store = IAPButton.IAPButtonStoreManager.Instance;
+            for (var i = 0; i < 6; i++)
+            {
+                store.Prices["coins_" + (i + 1)] = (decimal) dollars[i + 1];
+                store.Prices["promo_" + (i + 1)] = store.Prices[StoreManager.PurchasedId((StoreManager.Purchased) i + 1)] = (decimal) dollars[i];
+            }
             scene.Get<Header>();
             scene.Get<MoneyAmountText>().transform.SetParent(scene.Get<Header>().transform, false);
             Under(screens.GameScreen, scene.Get<GameController>());
             scene.Get<ProgressController>();
             Under(screens.MainScreen, scene.Get<ScrollVerticalGridPackController>(),
                 scene.Get<ScrollHorizontalPackController>(), scene.Get<CrossPromo>());
+            scene.Get<CrossPromo>().gameObject.SetActive(false); // shown once a promo is cached or loaded
             foreach (var type in new[] {typeof(GlobalSettings), typeof(CountTimeActiveGame), typeof(ColorsPaletteController),
                          typeof(ImageCacheController), typeof(HardwareButtons), typeof(DialogController)})
                 scene.Get(type);
@@ -154,6 +163,9 @@ namespace Pics.Host
                 case GameController game:
                     game.TimeDelayScoreCountShow = 2;
                     break;
+                case InfoPlushka info:
+                    info.ShowTime = 2;
+                    break;
                 case CharacterJacketController tile:
                     tile.NoActivityColors = ColorsPaletteController.Colors.ItemColor2;
                     tile.BlockActivityColor = ColorsPaletteController.Colors.ItemColor3;
@@ -162,13 +174,33 @@ namespace Pics.Host
                     tile.BackgroundColor = ColorsPaletteController.Colors.ItemColor6;
                     break;
                 case StepsController steps:
-                    steps.Steps = scene.Many<StepController>(steps, 3, "Step");
+                    // One step a circle: the free taps, then the paid ones (each tap hides the next step).
+                    var taps = scene.Get<Setting>();
+                    steps.Steps = scene.Many<StepController>(steps, taps.CountCardOnClick + taps.MaxCountBuyOnClick, "Step");
                     break;
                 case LanguageSettingDialogController languages:
                     var keys = new[] {"en", "ru", "de", "fr", "pt", "es", "it"};
                     languages.ImageLanguages = scene.Many<ImageLanguage>(languages, keys.Length, "Language");
                     for (var i = 0; i < keys.Length; i++) languages.ImageLanguages[i].Key = keys[i];
                     languages.Positions = keys.Select((k, i) => new Vector2(0, -100 * i)).ToArray();
+                    break;
+                case SettingDialogController settings:
+                    Labels(scene, settings, "settings_title", "settings_sound", "settings_language",
+                        "settings_achievements", "settings_leaderboard", "settings_rate");
+                    Labels(scene, settings.VkGroup, "settings_vk_group");
+                    Labels(scene, settings.VkGame, "settings_vk_game");
+                    settings.VkGroup.gameObject.SetActive(false);
+                    settings.VkGame.gameObject.SetActive(false);
+                    break;
+                case ScrollVerticalGridPackController grid:
+                    Labels(scene, grid, "main_packs_new");
+                    break;
+                case ScrollHorizontalPackController row:
+                    Labels(scene, row, "main_packs_my");
+                    break;
+                case ButtonController coins:
+                    scene.Wire(coins.gameObject.AddComponent<AnimationDoScale>());
+                    coins.gameObject.AddComponent<Button>();
                     break;
                 case BuyMoneyController shop:
                     shop.Buttons = scene.Many<ButtonController>(shop, 8, "Button");
@@ -181,7 +213,7 @@ namespace Pics.Host
                     shop.ShowTimeShare = 2;
                     break;
                 case PromoDialog promoDialog:
-                    promoDialog.CountMoney = new[] {200, 500, 1200, 2600, 5600, 12000, 26000};
+                    promoDialog.CountMoney = scene.Get<Setting>().MoneyBuyStore.Skip(1).ToArray();
                     promoDialog.IapControllers = Enumerable.Range(0, 7).Select(i =>
                         Store(scene, promoDialog, "promo_" + (i + 1), promoDialog, null)).ToArray();
                     break;
@@ -194,11 +226,19 @@ namespace Pics.Host
             }
         }
 
+        /// <summary>The static texts of a scene object, each shown in the current language from its key.</summary>
+        private static void Labels(SceneBuilder scene, Component parent, params string[] keys)
+        {
+            foreach (var key in keys)
+                scene.Many<TMPro.TextMeshProUGUI>(parent, 1, key)[0].gameObject.AddComponent<Views.UI.TextLocalizesMeshPro>().Key = key;
+        }
+
         /// <summary>A store button under parent; its purchase reaches the dialog and the coin button.</summary>
         private static IAPButton Store(SceneBuilder scene, Component parent, string product, Component dialog,
             ButtonController button)
         {
             var iap = scene.Many<IAPButton>(parent, 1, product)[0];
+            iap.gameObject.SetActive(!product.StartsWith("promo")); // the dialog shows the current offer's
             if (dialog is PromoDialog promo)
                 Wire(iap, product, promo, nameof(promo.TrueProduct), nameof(promo.BuyTrue), nameof(promo.BuyFalse));
             else

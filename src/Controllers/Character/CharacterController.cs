@@ -6,16 +6,19 @@ using UnityEngine;
 namespace Pics.Controllers.Character
 {
     /// <summary>
-    /// The letter on a tile (its Text, set in the inspector), scaled in and out with DOTween. This
+    /// The letter on a tile: the TextMeshProUGUI on this object, scaled in and out with DOTween. This
     /// object sits directly on the tile's jacket.
     /// </summary>
     [RequireComponent(typeof(TextMeshProUGUI))]
     public class CharacterController : MonoBehaviour
     {
         public float Duration = 0.2f;
-        public TextMeshProUGUI Text;
+
+        private TextMeshProUGUI _text;
 
         public char Letter { get; private set; } = ' ';
+
+        private TextMeshProUGUI Text => _text != null ? _text : _text = GetComponent<TextMeshProUGUI>();
 
         public void SetCharacter(char letter)
         {
@@ -33,7 +36,7 @@ namespace Pics.Controllers.Character
         /// </summary>
         public void SetSizeLitterTransform()
         {
-            ((RectTransform)Text.transform).sizeDelta = ((RectTransform)transform.parent).sizeDelta;
+            ((RectTransform)transform).sizeDelta = ((RectTransform)transform.parent).sizeDelta;
         }
 
         public void Default()

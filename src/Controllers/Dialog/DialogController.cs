@@ -44,8 +44,8 @@ namespace Pics.Controllers.Dialog
         #region Public Methods
         /// <summary>
         /// With no action, asks the top dialog to close, and that dialog calls back here with an
-        /// action. With an action, runs it and then pops one entry. The entry popped is always the
-        /// top one, even if another dialog made the call.
+        /// action. With an action, pops one entry and then runs it (a dialog it opens stays on top).
+        /// The entry popped is always the top one, even if another dialog made the call.
         /// </summary>
         public void CloseInPop(Action action = null)
         {
@@ -56,11 +56,11 @@ namespace Pics.Controllers.Dialog
 
             if (action != null)
             {
-                action();
                 if (Stack.Count > 0)
                 {
                     Stack.Pop();
                 }
+                action();
             }
         }
 

@@ -10,9 +10,10 @@ namespace Pics.Controllers.Setting
     {
         public Sprite BackLitter;
 
-        // Coin shop. MoneyBuyStore has one entry more than there are offer positions (six).
+        // Coin shop. MoneyBuyStore has one entry more than there are offer positions (six);
+        // MoneyDollars[i] is the price of MoneyBuyStore[i] (the store buttons read both at i-1).
         public int[] MoneyBuyStore = { 100, 250, 600, 1300, 2800, 6000, 13000 };
-        public float[] MoneyDollars = { 0.99f, 1.99f, 3.99f, 7.99f, 14.99f, 29.99f };
+        public float[] MoneyDollars = { 0.99f, 1.99f, 3.99f, 7.99f, 14.99f, 29.99f, 59.99f };
         public int[] DoubleMoneyBuyStore = { 200, 500, 1200, 2600, 5600, 12000 };
         public int[] BenefitMoneyBuyStore = { 0, 25, 50, 60, 85, 100 };
         public int[] BenefitDoubleMoneyBuyStore = { 100, 150, 200, 220, 270, 300 };
