@@ -106,7 +106,7 @@ namespace Pics.Host
             catch (TargetInvocationException e) { Console.Error.WriteLine($"[engine] exception in {target}: {e.InnerException}"); }
         }
 
-        /// <summary>Prints the open screen, the dialogs on the stack and every visible text.</summary>
+        /// <summary>Prints the open screen, the dialogs on the stack, the pack lists, tutorial pointers, letter tiles and every visible text.</summary>
         public static void Screen()
         {
             Console.WriteLine("screen: " + ScreensControllers.Instance.Current);
@@ -124,7 +124,8 @@ namespace Pics.Host
             {
                 var row = tiles.Where(t => (t.CurrentStateCharacter == State.Chars) == pool && t.CurrentStateCharacter != State.EmptyBackTwin)
                     .OrderBy(t => t.Jacket.transform.GetSiblingIndex()).Select(t => tiles.IndexOf(t) + ":" + (t.CurrentStateCharacter == State.Back ? "<"
-                        : t.CharPressed || !t.ActivityOnClick ? $"({t.GetChar()})" : t.GetChar() == ' ' ? "_" : t.GetChar().ToString()));
+                        : t.CurrentStateCharacter == State.AnswerEmpty || t.GetChar() == ' ' ? "_"
+                        : t.CharPressed || !t.ActivityOnClick ? $"({t.GetChar()})" : t.GetChar().ToString()));
                 if (row.Any()) Console.WriteLine((pool ? "pool: " : "answer: ") + string.Join(" ", row));
             }
             foreach (var graphic in Object.FindObjectsOfType(typeof(Graphic)).Cast<Graphic>())

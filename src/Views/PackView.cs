@@ -74,9 +74,7 @@ namespace Pics.Views
         public void ShowProgressPack()
         {
             TitleText.text = Packages.Title;
-            var count = ProgressController.CountLevels(Packages.Id);
-            var level = ProgressController.Level(Packages.Id, count);
-            ProgressText.text = count > 0 ? level + "/" + count : level.ToString();
+            ProgressText.text = ProgressController.ProgressText(Packages.Id);
         }
 
         /// <summary>

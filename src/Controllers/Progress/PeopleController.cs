@@ -6,17 +6,19 @@ using UnityEngine.UI;
 namespace Pics.Controllers.Progress
 {
     /// <summary>
-    /// One entry of the progress screen's ranking (pooled): the player's avatar, place and level.
+    /// One entry of the progress screen's ranking (pooled): avatar, name, place and level.
     /// </summary>
     public class PeopleController : MonoBehaviour
     {
         public Image Photo;
         public Sprite DefaultPhoto;
+        public TextMeshProUGUI NameText;
         public TextMeshProUGUI PlaceText;
         public TextMeshProUGUI LevelText;
 
-        public void SetPlayer(PlayerInfo player, int place)
+        public void SetPlayer(PlayerInfo player, string name, int place)
         {
+            NameText.text = name;
             PlaceText.text = place.ToString();
             LevelText.text = player.CurrentLevel.ToString();
             // An avatar not cached yet is fetched in the background and shows on a later opening.
@@ -32,7 +34,7 @@ namespace Pics.Controllers.Progress
         public void DefaultValue()
         {
             Photo.sprite = DefaultPhoto;
-            PlaceText.text = LevelText.text = string.Empty;
+            NameText.text = PlaceText.text = LevelText.text = string.Empty;
         }
 
         public void SetParent(RectTransform parent)

@@ -18,7 +18,7 @@ namespace Pics.Controllers.Progress
 {
     /// <summary>
     /// The progress screen of a bought pack: levels passed in the current language, the percent,
-    /// the pack's picture, the pointer under its tile and the friends ranked by their level.
+    /// the pack's picture, the pointer under its tile and the friends who play, ranked by level.
     /// </summary>
     public class ProgressController : MonoBehaviour
     {
@@ -39,6 +39,7 @@ namespace Pics.Controllers.Progress
         public RectTransform PeopleParent;
 
         private readonly List<PeopleController> _people = new List<PeopleController>();
+        private readonly Dictionary<string, string> _names = new Dictionary<string, string>();
         private Pack _pack;
         private Action<Action> _onPlay;
 
@@ -152,11 +153,21 @@ namespace Pics.Controllers.Progress
             return level == -1 ? (count > 0 ? count : MaxCountLevel) : level;
         }
 
+        /// <summary>
+        /// "3 of 10" in the current language, or the level alone while the content is not on disk.
+        /// </summary>
+        internal static string ProgressText(string idPack)
+        {
+            var count = CountLevels(idPack);
+            var level = Level(idPack, count);
+            return count > 0 ? string.Format(LoadLocalizeJson.Instance.LocaleString("pack_progress"), level, count) : level.ToString();
+        }
+
         private void ShowPack(Pack pack)
         {
             var count = CountLevels(pack.Id);
             var level = Level(pack.Id, count);
-            LevelText.text = count > 0 ? level + "/" + count : level.ToString();
+            LevelText.text = ProgressText(pack.Id);
             PercentText.SetText(count > 0 ? Math.Min(100, level * 100 / count) : 0);
             ScoreCountText.text = string.Empty;
             LoadResources.Instance.LoadImageUrlOrLocale(pack.UrlPromo, (sprite, load) =>
@@ -170,20 +181,27 @@ namespace Pics.Controllers.Progress
             ShowPeople(cached, level);
 
             var server = ServerRequestManager.Instance;
+            var platform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
             var friends = SettingsPrefs.Instance.FriendsId.FindAll(id => id.Length > 0);
             if (friends.Count > 0)
             {
-                server.SendRequest(new ScoreListRequest(SocialPlatformFactory.Instance.CurrentSocialPlatfom().SocialPlatform,
-                    friends, players =>
+                if (platform.IsLoggedIn)
+                {
+                    platform.GetFriends(true, infos => infos.ForEach(info => _names[info.Id] = info.Name));
+                }
+
+                server.SendRequest(new ScoreListRequest(platform.SocialPlatform, friends, players =>
                     {
                         PlayerPrefs.SetString(PeoplePrefs + pack.Id, string.Join(";", players.Select(p => p.Description())));
                         if (_pack == pack) ShowPeople(players, level);
                     }, null, pack.Id));
             }
 
-            if (level > 0)
+            // The server counts the players whose levels in this language add up to the player's.
+            var total = Config.Instance.Packs.Where(p => p.Purchased).Sum(p => Math.Max(0, SettingsPrefs.Instance.GetCurrentLevelPack(p.Id)));
+            if (total > 0)
             {
-                server.SendRequest(new ScoreCountRequest(level, players =>
+                server.SendRequest(new ScoreCountRequest(total, players =>
                 {
                     if (_pack == pack)
                         ScoreCountText.text = string.Format(LoadLocalizeJson.Instance.LocaleString("score_count"), players);
@@ -202,16 +220,14 @@ namespace Pics.Controllers.Progress
                 return;
             }
 
-            var all = new List<PlayerInfo>(friends)
-            {
-                new PlayerInfo(SocialPlatformFactory.Instance.CurrentSocialPlatfom().UserId, level, false)
-            };
-            all = all.OrderByDescending(p => p.CurrentLevel).ToList();
+            var self = new PlayerInfo(SocialPlatformFactory.Instance.CurrentSocialPlatfom().UserId, level, false);
+            var all = friends.Append(self).OrderByDescending(p => p.CurrentLevel).ToList();
             for (var i = 0; i < all.Count; i++)
             {
                 var people = PoolController.Instance.PeoplePool.CreatePop();
                 people.SetParent(PeopleParent);
-                people.SetPlayer(all[i], i + 1);
+                people.SetPlayer(all[i], all[i] == self ? LoadLocalizeJson.Instance.LocaleString("progress_you")
+                    : _names.TryGetValue(all[i].Id, out var name) ? name : string.Empty, i + 1);
                 _people.Add(people);
             }
         }
