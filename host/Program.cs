@@ -132,9 +132,17 @@ namespace Pics.Host
             {
                 var text = graphic is TMP_Text tmp ? tmp.text : graphic is Text plain ? plain.text : null;
                 if (!string.IsNullOrEmpty(text) && !new[] {graphic.transform, graphic.transform.parent}
-                        .Any(t => t?.GetComponent<CharacterController>() != null))
+                        .Any(t => t?.GetComponent<CharacterController>() != null) && !Faded(graphic.transform))
                     Console.WriteLine($"  {graphic.transform.parent?.name}/{graphic.name}: {text}");
             }
+        }
+
+        /// <summary>Whether a group above faded the object out.</summary>
+        private static bool Faded(Transform transform)
+        {
+            for (; transform != null; transform = transform.parent)
+                if (transform.GetComponent<CanvasGroup>()?.alpha <= 0) return true;
+            return false;
         }
     }
 }

@@ -162,6 +162,15 @@ namespace Pics.Host
                     break;
                 case GameController game:
                     game.TimeDelayScoreCountShow = 2;
+                    Labels(scene, game.ContinueButtonRectTransform, "game_button_continue");
+                    break;
+                case ProgressController progress:
+                    progress.CanvasGroup = progress.gameObject.AddComponent<CanvasGroup>();
+                    progress.CanvasGroup.alpha = 0;
+                    Labels(scene, progress, "progress_button_play", "progress_friends");
+                    break;
+                case FriendsDialogController friends:
+                    Labels(scene, friends, "friends_dialog_title", "friends_dialog_invite");
                     break;
                 case InfoPlushka info:
                     info.ShowTime = 2;
@@ -211,17 +220,22 @@ namespace Pics.Host
                     promo.IapButtons = Enumerable.Range(0, 7).Select(i =>
                         Store(scene, shop.Buttons[1], "promo_" + (i + 1), shop, shop.Buttons[1])).ToArray();
                     shop.ShowTimeShare = 2;
+                    Labels(scene, shop, "buy_money_dialog_title");
                     break;
                 case PromoDialog promoDialog:
                     promoDialog.CountMoney = scene.Get<Setting>().MoneyBuyStore.Skip(1).ToArray();
                     promoDialog.IapControllers = Enumerable.Range(0, 7).Select(i =>
                         Store(scene, promoDialog, "promo_" + (i + 1), promoDialog, null)).ToArray();
+                    Labels(scene, promoDialog, "promo_dialog_title");
                     break;
                 case BuySkipController skip:
                     Wire(skip.IapButton, "skip", skip, nameof(skip.TrueProduct), nameof(skip.TrueBuy), nameof(skip.FalseBuy));
+                    Labels(scene, skip, "buy_skip_dialog_title", "buy_skip_dialog_body");
                     break;
                 case HintDialogController hint:
                     Wire(hint.IapButton, "skip", hint, nameof(hint.TrueProduct), nameof(hint.SkipOnClick), nameof(hint.SkipFalse));
+                    Labels(scene, hint, "hint_dialog_title", "hint_dialog_button_friends", "hint_dialog_button_coins",
+                        "hint_dialog_button_skip");
                     break;
             }
         }
