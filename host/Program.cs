@@ -43,7 +43,15 @@ namespace Pics.Host
             Environment.SetEnvironmentVariable("PICS_HOSTS", "pics.test" + address + ",google.com" + address);
             Scenes.Register();
             Scenes.Loading();
-            Engine.RunUntil(() => Object.FindObjectsOfType(typeof(Controllers.Main.MainController)).Length > 0, 30);
+            string shown = null;
+            Engine.RunUntil(() =>
+            {
+                // The loading scene's text and percent, each time they change.
+                foreach (LoadSceneController load in Object.FindObjectsOfType(typeof(LoadSceneController)))
+                    if (load.Progress.text != "" && shown != (shown = load.TextLoad.text + " " + load.Progress.text))
+                        Console.WriteLine("[loading] " + shown);
+                return Object.FindObjectsOfType(typeof(Controllers.Main.MainController)).Length > 0;
+            }, 30);
             Engine.Run(3);
         }
 
