@@ -67,8 +67,14 @@ namespace Pics.Host
                     Engine.Run(1);
                     break;
                 case "tap":
-                    var picture = (HiddenPictureController) Object.FindObjectsOfType(typeof(HiddenPictureController))[0];
-                    picture.OnPointerDown(new PointerEventData {position = new Vector2(float.Parse(words[1]), float.Parse(words[2]))});
+                    // An open dialog covers the picture, as its overlay takes the touch.
+                    var pictures = Object.FindObjectsOfType(typeof(HiddenPictureController));
+                    if (pictures.Length == 0 || DialogController.Instance.CountActivityDialog > 0)
+                    {
+                        Console.WriteLine("nothing to tap");
+                        break;
+                    }
+                    ((HiddenPictureController) pictures[0]).OnPointerDown(new PointerEventData {position = new Vector2(float.Parse(words[1]), float.Parse(words[2]))});
                     Engine.Run(1);
                     break;
                 case "back":
