@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using Pics.Views;
 using UnityEngine;
 
 namespace Pics.Controllers.Scroll
@@ -9,47 +7,18 @@ namespace Pics.Controllers.Scroll
     /// Lays out the purchased packs of the shared list in one row, in list order, and scrolls the
     /// row (Content's x) to a pack or to the end.
     /// </summary>
-    public class ScrollHorizontalPackController : MonoBehaviour
+    public class ScrollHorizontalPackController : PackScrollController
     {
-        public RectTransform Content;
         public float CellWidth = 200;
         public float Spacing = 20;
         public float Width = 720;
 
-        private List<PackView> _packs = new List<PackView>();
-
         private float Step => CellWidth + Spacing;
-
-        /// <summary>
-        /// The list's order can change without a call here (PackagesController.SetFirst), so the
-        /// row follows it every frame.
-        /// </summary>
-        private void Update()
-        {
-            Layout();
-        }
-
-        public void SetListControllers(List<PackView> packs)
-        {
-            _packs = packs;
-            Layout();
-        }
-
-        public void LoadPackGrid(PackView packView)
-        {
-            packView.SetParrent(Content);
-            Layout();
-        }
-
-        public void Remove()
-        {
-            Layout();
-        }
 
         public void MoveLast()
         {
             Layout();
-            ScrollTo(_packs.Count * Step, _packs.Count);
+            ScrollTo(Packs.Count * Step, Packs.Count);
         }
 
         /// <summary>
@@ -58,7 +27,7 @@ namespace Pics.Controllers.Scroll
         public void Alignment(RectTransform packJacket, int countPurchased)
         {
             Layout();
-            var index = _packs.FindIndex(p => p.JacketPackRectTransform == packJacket);
+            var index = Packs.FindIndex(p => p.JacketPackRectTransform == packJacket);
             if (index >= 0)
             {
                 ScrollTo(index * Step + (CellWidth - Width) / 2, countPurchased);
@@ -71,14 +40,14 @@ namespace Pics.Controllers.Scroll
             Content.anchoredPosition = new Vector2(-x, Content.anchoredPosition.y);
         }
 
-        private void Layout()
+        protected override void Layout()
         {
-            for (var i = 0; i < _packs.Count; i++)
+            for (var i = 0; i < Packs.Count; i++)
             {
-                _packs[i].JacketPackRectTransform.anchoredPosition = new Vector2(i * Step, 0);
+                Packs[i].JacketPackRectTransform.anchoredPosition = new Vector2(i * Step, 0);
             }
 
-            Content.sizeDelta = new Vector2(Math.Max(0, _packs.Count * Step - Spacing), Content.sizeDelta.y);
+            Content.sizeDelta = new Vector2(Math.Max(0, Packs.Count * Step - Spacing), Content.sizeDelta.y);
         }
     }
 }
