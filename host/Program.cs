@@ -97,14 +97,15 @@ namespace Pics.Host
         private static void Press(string target, string[] args)
         {
             var names = target.Split('.');
-            var index = args.Length > 0 && int.TryParse(args[0], out var n) ? n : 0;
+            var index = 0;
+            var counted = args.Length > 0 && int.TryParse(args[0], out index);
             var components = Object.FindObjectsOfType(typeof(MonoBehaviour)).Where(c => c.GetType().Name == names[0]).ToArray();
             if (index >= components.Length)
             {
                 Console.WriteLine($"no active {names[0]} #{index}");
                 return;
             }
-            var values = args.Skip(args.Length > 0 && int.TryParse(args[0], out _) ? 1 : 0).ToArray();
+            var values = args.Skip(counted ? 1 : 0).ToArray();
             var method = components[index].GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == names[1] && m.GetParameters().Length >= values.Length);
             if (method == null)

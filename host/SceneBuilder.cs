@@ -90,11 +90,10 @@ namespace Pics.Host
 
         private GameObject MakeObject(string key, string name, GameObject parent)
         {
-            var prefab = _prefabs.Contains(key);
             if (_kinds.TryGetValue(key, out var type))
-                return Make(type, name, prefab ? Prefabs : parent).gameObject;
+                return Make(type, name, _prefabs.Contains(key) ? Prefabs : parent).gameObject;
             var gameObject = new GameObject(name, typeof(RectTransform));
-            gameObject.transform.SetParent((prefab ? Prefabs : parent).transform, false);
+            gameObject.transform.SetParent(parent.transform, false);
             gameObject.AddComponent<UnityEngine.UI.Image>();
             gameObject.AddComponent<CanvasGroup>();
             return gameObject;

@@ -229,11 +229,11 @@ namespace Pics.Host
                     Labels(scene, promoDialog, "promo_dialog_title");
                     break;
                 case BuySkipController skip:
-                    Wire(skip.IapButton, "skip", skip, nameof(skip.TrueProduct), nameof(skip.TrueBuy), nameof(skip.FalseBuy));
+                    Wire(skip.IapButton, "skip", skip, nameof(skip.FalseBuy), nameof(skip.TrueProduct), nameof(skip.TrueBuy));
                     Labels(scene, skip, "buy_skip_dialog_title", "buy_skip_dialog_body");
                     break;
                 case HintDialogController hint:
-                    Wire(hint.IapButton, "skip", hint, nameof(hint.TrueProduct), nameof(hint.SkipOnClick), nameof(hint.SkipFalse));
+                    Wire(hint.IapButton, "skip", hint, nameof(hint.SkipFalse), nameof(hint.TrueProduct), nameof(hint.SkipOnClick));
                     Labels(scene, hint, "hint_dialog_title", "hint_dialog_button_friends", "hint_dialog_button_coins",
                         "hint_dialog_button_skip");
                     break;
@@ -254,20 +254,20 @@ namespace Pics.Host
             var iap = scene.Many<IAPButton>(parent, 1, product)[0];
             iap.gameObject.SetActive(!product.StartsWith("promo")); // the dialog shows the current offer's
             if (dialog is PromoDialog promo)
-                Wire(iap, product, promo, nameof(promo.TrueProduct), nameof(promo.BuyTrue), nameof(promo.BuyFalse));
+                Wire(iap, product, promo, nameof(promo.BuyFalse), nameof(promo.TrueProduct), nameof(promo.BuyTrue));
             else
             {
-                Wire(iap, product, dialog, nameof(BuyMoneyController.TrueProduct), null, null);
-                Wire(iap, product, button, null, nameof(button.OnPurchaseComplete), nameof(button.OnPurchaseFailed));
+                Wire(iap, product, dialog, null, nameof(BuyMoneyController.TrueProduct));
+                Wire(iap, product, button, nameof(button.OnPurchaseFailed), nameof(button.OnPurchaseComplete));
             }
             return iap;
         }
 
-        private static void Wire(IAPButton iap, string product, Component target, string product0, string complete, string failed)
+        /// <summary>Sells product; a completed purchase calls the complete handlers in order, a failed one failed.</summary>
+        private static void Wire(IAPButton iap, string product, Component target, string failed, params string[] complete)
         {
             iap.productId = product;
-            if (product0 != null) iap.AddPurchaseComplete(target, product0);
-            if (complete != null) iap.AddPurchaseComplete(target, complete);
+            foreach (var handler in complete) iap.AddPurchaseComplete(target, handler);
             if (failed != null) iap.AddPurchaseFailed(target, failed);
         }
     }

@@ -28,13 +28,15 @@ namespace UnityEngine
         public static void Step()
         {
             Now += FrameTime;
-            foreach (var b in Behaviours())
+            // Components added during Start are not started yet, so they get no Update this frame.
+            var behaviours = Behaviours();
+            foreach (var b in behaviours)
                 if (!b._started && b._live && !b._destroyed)
                 {
                     b._started = true;
                     Send(b, "Start");
                 }
-            foreach (var b in Behaviours())
+            foreach (var b in behaviours)
                 if (b._started && b._live && !b._destroyed) Send(b, "Update");
             foreach (var c in Coroutines.ToArray())
                 if (!c.Done && c.Ready) Advance(c);

@@ -159,7 +159,11 @@ namespace Pics.Controllers.Progress
         internal static string ProgressText(string idPack)
         {
             var count = CountLevels(idPack);
-            var level = Level(idPack, count);
+            return ProgressText(Level(idPack, count), count);
+        }
+
+        private static string ProgressText(int level, int count)
+        {
             return count > 0 ? string.Format(LoadLocalizeJson.Instance.LocaleString("pack_progress"), level, count) : level.ToString();
         }
 
@@ -167,7 +171,7 @@ namespace Pics.Controllers.Progress
         {
             var count = CountLevels(pack.Id);
             var level = Level(pack.Id, count);
-            LevelText.text = ProgressText(pack.Id);
+            LevelText.text = ProgressText(level, count);
             PercentText.SetText(count > 0 ? Math.Min(100, level * 100 / count) : 0);
             ScoreCountText.text = string.Empty;
             LoadResources.Instance.LoadImageUrlOrLocale(pack.UrlPromo, (sprite, load) =>
