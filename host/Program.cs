@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,6 +12,7 @@ using Pics.Views;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using State = Pics.Controllers.Character.CharacterJacketController.StateCharacter;
@@ -63,8 +65,7 @@ namespace Pics.Host
             switch (words[0])
             {
                 case "press":
-                    Press(words[1], words.Skip(2).ToArray());
-                    Engine.Run(1);
+                    if (Press(words[1], words.Skip(2).ToArray())) Engine.Run(1);
                     break;
                 case "tap":
                     // An open dialog covers the picture, as its overlay takes the touch.
@@ -93,17 +94,17 @@ namespace Pics.Host
             }
         }
 
-        /// <summary>Calls a public handler on the n-th active component of that type, as its button does.</summary>
-        private static void Press(string target, string[] args)
+        /// <summary>Calls a public handler on the n-th active component of that type, as its button does; false when it refuses.</summary>
+        private static bool Press(string target, string[] args)
         {
             var names = target.Split('.');
             var index = 0;
             var counted = args.Length > 0 && int.TryParse(args[0], out index);
-            var components = Object.FindObjectsOfType(typeof(MonoBehaviour)).Where(c => c.GetType().Name == names[0]).ToArray();
+            var components = Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == names[0]).ToArray();
             if (index >= components.Length)
             {
                 Console.WriteLine($"no active {names[0]} #{index}");
-                return;
+                return false;
             }
             var values = args.Skip(counted ? 1 : 0).ToArray();
             var method = components[index].GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -111,7 +112,13 @@ namespace Pics.Host
             if (method == null)
             {
                 Console.WriteLine($"no public method {target} for {values.Length} values");
-                return;
+                return false;
+            }
+            var refusal = Refusal(components[index], method, values.Length);
+            if (refusal != null)
+            {
+                Console.WriteLine($"no touch reaches {target}: {refusal}");
+                return false;
             }
             var parameters = method.GetParameters().Select((p, i) => i < values.Length
                 ? Convert.ChangeType(values[i], p.ParameterType)
@@ -119,6 +126,25 @@ namespace Pics.Host
             // As a button's handler in Unity, an exception is logged and the game goes on.
             try { method.Invoke(components[index], parameters); }
             catch (TargetInvocationException e) { Console.Error.WriteLine($"[engine] exception in {target}: {e.InnerException}"); }
+            return true;
+        }
+
+        /// <summary>Why no touch of the player reaches the method on that component, or null when one does.</summary>
+        private static string Refusal(Component component, MethodInfo method, int values)
+        {
+            var button = component.GetComponent<Button>();
+            var dialogs = DialogController.Instance.Stack;
+            if (values > 1 || method.GetParameters().Count(p => !p.HasDefaultValue) > 1)
+                return "a button passes at most one value";
+            if (button != null && (!button.isActiveAndEnabled || !button.interactable))
+                return "its button is turned off";
+            if (dialogs.Count > 0 && !Up(component.transform).Contains(dialogs.Peek().transform))
+                return "the open dialog " + dialogs.Peek().GetType().Name + " covers it";
+            // The purchase-complete listeners the scene wires to a store button: only the store calls them, after a paid purchase.
+            if (Up(component.transform).Last().GetComponentsInChildren<IAPButton>(true).Any(iap => iap.onPurchaseCompleteTargets
+                    .Where((listener, i) => listener == component && iap.onPurchaseCompleteMethods[i] == method.Name).Any()))
+                return "only the store calls it, after a paid purchase";
+            return null;
         }
 
         /// <summary>Prints the open screen, the dialogs on the stack, the pack lists, tutorial pointers, letter tiles and every visible text.</summary>
@@ -147,17 +173,21 @@ namespace Pics.Host
             {
                 var text = graphic is TMP_Text tmp ? tmp.text : graphic is Text plain ? plain.text : null;
                 if (!string.IsNullOrEmpty(text) && !new[] {graphic.transform, graphic.transform.parent}
-                        .Any(t => t?.GetComponent<CharacterController>() != null) && !Faded(graphic.transform))
+                        .Any(t => t?.GetComponent<CharacterController>() != null) && !Faded(graphic))
                     Console.WriteLine($"  {graphic.transform.parent?.name}/{graphic.name}: {text}");
             }
         }
 
-        /// <summary>Whether a group above faded the object out.</summary>
-        private static bool Faded(Transform transform)
+        /// <summary>Whether the graphic's own colour or a group above faded it out.</summary>
+        private static bool Faded(Graphic graphic)
         {
-            for (; transform != null; transform = transform.parent)
-                if (transform.GetComponent<CanvasGroup>()?.alpha <= 0) return true;
-            return false;
+            return graphic.color.a <= 0 || Up(graphic.transform).Any(t => t.GetComponent<CanvasGroup>()?.alpha <= 0);
+        }
+
+        /// <summary>The object and the objects above it, up to the scene's root.</summary>
+        private static IEnumerable<Transform> Up(Transform transform)
+        {
+            for (; transform != null; transform = transform.parent) yield return transform;
         }
     }
 }

@@ -102,7 +102,8 @@ namespace Pics.Host
                 store.Prices["coins_" + (i + 1)] = (decimal) dollars[i + 1];
                 store.Prices["promo_" + (i + 1)] = store.Prices[StoreManager.PurchasedId((StoreManager.Purchased) i + 1)] = (decimal) dollars[i];
             }
-            scene.Get<Header>();
+            // The pack name is in the back-and-pack group that Header fades and hides with it.
+            Under(scene.Get<Header>().BackAndPack, scene.Get<Header>().NamePackText);
             scene.Get<MoneyAmountText>().transform.SetParent(scene.Get<Header>().transform, false);
             Under(screens.GameScreen, scene.Get<GameController>());
             scene.Get<ProgressController>();

@@ -250,9 +250,11 @@ public class JobTests : GameTest
         StartPlain();
         Do("press Header.MoneyOnClick");
         var shop = Top<BuyMoneyController>();
-        // Video coins, then the cooldown timer on the video button.
-        shop.Buttons[0].OnPurchaseComplete();
-        Do("wait 1", "back", "wait 1");
+        // A store row's purchase-complete listener is the store's to call: pressed, it gives nothing.
+        Do("press ButtonController.OnPurchaseComplete 1");
+        Assert.Equal(200, Prefs.MoneyAmount);
+        // Video coins, then the cooldown timer turns the video button off.
+        Do("press ButtonController.OnPurchaseComplete", "wait 1", "back", "wait 1", "press ButtonController.OnPurchaseComplete");
         Assert.Equal(225, Prefs.MoneyAmount);
         Assert.False(shop.Buttons[0].Button.enabled);
         Assert.StartsWith("00:04:5", shop.Buttons[0].Remark.text);
