@@ -136,7 +136,7 @@ namespace Pics.Host
             var dialogs = DialogController.Instance.Stack;
             if (values > 1 || method.GetParameters().Count(p => !p.HasDefaultValue) > 1)
                 return "a button passes at most one value";
-            if (button != null && (!button.isActiveAndEnabled || !button.interactable))
+            if (button != null && (!button.enabled || !button.interactable))
                 return "its button is turned off";
             if (dialogs.Count > 0 && !Up(component.transform).Contains(dialogs.Peek().transform))
                 return "the open dialog " + dialogs.Peek().GetType().Name + " covers it";
