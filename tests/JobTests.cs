@@ -130,14 +130,14 @@ public class JobTests : GameTest
         Do("back", "wait 1");
         Assert.NotNull(Top<PurchasedDialogController>());
 
-        // A bought pack without its content downloads again without paying.
+        // A bought pack without its content (here a bundled one) downloads again without paying.
         Do("back", "wait 1");
-        Directory.Delete(Data("transport"), true);
-        Pack("transport").NotLoad = true;
-        Pack("transport").PackView.OnClick();
+        Directory.Delete(Data("food"), true);
+        Pack("food").NotLoad = true;
+        Pack("food").PackView.OnClick();
         Do("wait 5");
-        Assert.True(File.Exists(Data("transport/levels.json")));
-        Assert.False(Pack("transport").NotLoad);
+        Assert.True(File.Exists(Data("food/levels.json")));
+        Assert.False(Pack("food").NotLoad);
         Assert.Equal(140, Prefs.MoneyAmount);
     }
 

@@ -19,11 +19,10 @@ namespace Pics.Controllers.LoadPackSprite
             Action start = null)
         {
             var firstSymbol = path.Split('/');
-            // A path starting with "file" is a bundled pack: it is unpacked again from Resources (a
-            // finished pack's content was deleted) and reports success with nothing downloaded.
+            // A path starting with "file" counts as already local and reports success with nothing
+            // downloaded.
             if (firstSymbol[0].Equals("file"))
             {
-                TransferencePack(idPack);
                 loadPackController.LoadSucces();
             }
             else
