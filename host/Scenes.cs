@@ -30,7 +30,7 @@ namespace Pics.Host
 {
     /// <summary>
     /// The two scenes of the game, built as their scene files would hold them: "loading", which
-    /// installs the data and loads "101pics", the main scene with the menu, the progress screen,
+    /// installs the data and loads the main scene with the menu, the progress screen,
     /// the game screen, the dialogs and the pools.
     /// </summary>
     public static class Scenes

@@ -105,8 +105,8 @@ namespace Pics.Controllers.Dialog
         }
 
         /// <summary>
-        /// Routed through the controller so that the stack is popped right after the close
-        /// callbacks have run.
+        /// Routed through the controller so that the stack is popped right before the close
+        /// callbacks run.
         /// </summary>
         public void CloseAndAction(Action close = null)
         {
