@@ -108,7 +108,7 @@ namespace Pics.Stubs
                         body = File.ReadAllBytes(Path.Combine(Files, path));
                         type = path.EndsWith(".json") ? type : path.EndsWith(".png") ? "image/png" : "application/octet-stream";
                     }
-                    else if (path.Length == 0 || request.Url.Host == "google.com")
+                    else if (path.Length == 0)
                     {
                         body = Encoding.UTF8.GetBytes("ok");
                         type = "text/plain";

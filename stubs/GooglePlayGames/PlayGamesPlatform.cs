@@ -1,11 +1,10 @@
 // Stand-in for the Google Play Games plugin (the service is not here): the user signs in through
-// UnityEngine.Social; achievements, scores and the leaderboard screen print lines; a saved game is the
-// file <persistentDataPath>/savedgames/<name>.bin.
+// UnityEngine.Social; the leaderboard screen prints a line; a saved game is the file
+// <persistentDataPath>/savedgames/<name>.bin.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
@@ -29,21 +28,9 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public ILocalUser localUser { get { return Social.localUser; } }
-
         public void ShowLeaderboardUI(string leaderboardId)
         {
             Console.WriteLine("[gpg] leaderboard " + leaderboardId);
-        }
-
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            Social.ReportProgress(achievementID, progress, callback);
-        }
-
-        public void ReportScore(long score, string board, Action<bool> callback)
-        {
-            Social.ReportScore(score, board, callback);
         }
 
         /// <summary>Writes the saved game; false unless saved games were enabled and the user signed in.</summary>

@@ -147,7 +147,7 @@ namespace UnityEngine.Purchasing
             {
                 var listed = Prices.TryGetValue(id ?? "", out var price);
                 return new Product(id, new ProductMetadata(
-                    listed ? price.ToString("C2", CultureInfo.GetCultureInfo("en-US")) : null, price, "USD"));
+                    listed ? price.ToString("C2", CultureInfo.GetCultureInfo("en-US")) : null));
             }
 
             private void Initialize()
@@ -165,12 +165,10 @@ namespace UnityEngine.Purchasing
         {
             definition = new ProductDefinition(id);
             this.metadata = metadata;
-            transactionID = Guid.NewGuid().ToString("N");
         }
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public string transactionID { get; }
     }
 
     public class ProductDefinition
@@ -185,15 +183,11 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, decimal price, string currencyCode)
+        public ProductMetadata(string priceString)
         {
             localizedPriceString = priceString;
-            localizedPrice = price;
-            isoCurrencyCode = currencyCode;
         }
 
         public string localizedPriceString { get; }
-        public decimal localizedPrice { get; }
-        public string isoCurrencyCode { get; }
     }
 }

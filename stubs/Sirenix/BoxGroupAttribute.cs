@@ -8,9 +8,6 @@ namespace Sirenix.OdinInspector
     {
         public BoxGroupAttribute(string group)
         {
-            GroupName = group;
         }
-
-        public string GroupName { get; }
     }
 }

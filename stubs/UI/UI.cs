@@ -29,7 +29,6 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -60,12 +59,9 @@ namespace UnityEngine.UI
 
     public class HorizontalLayoutGroup : LayoutGroup
     {
-        public float spacing { get; set; }
     }
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-        public Vector2 spacing { get; set; }
     }
 }

@@ -1,7 +1,4 @@
-// Stand-in for the Unity engine's audio (the engine is not here): nothing is heard or printed; an
-// AudioSource only records the clips it was asked to play.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine's audio (the engine is not here): nothing is heard or printed.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
@@ -12,9 +9,8 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        /// <summary>Stand-in only: the clips played, in order.</summary>
-        public readonly List<AudioClip> Played = new List<AudioClip>();
-
-        public void PlayOneShot(AudioClip clip) => Played.Add(clip);
+        public void PlayOneShot(AudioClip clip)
+        {
+        }
     }
 }

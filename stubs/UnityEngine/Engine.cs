@@ -186,7 +186,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float time => (float) Engine.Now;
     }
 
     /// <summary>Writes to stderr only when the PICS_DEBUG setting is present.</summary>
@@ -199,9 +198,7 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(message);
-        public static void LogWarning(object message) => Write(message);
         public static void LogError(object message) => Write(message);
-        public static void LogException(Exception exception) => Write(exception);
     }
 
     public class YieldInstruction

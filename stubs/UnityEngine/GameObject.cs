@@ -14,10 +14,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         [NonSerialized] private Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>With typeof(RectTransform) among the types, the transform is a RectTransform.</summary>
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -126,8 +122,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject.transform;
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -144,8 +138,6 @@ namespace UnityEngine
                 (this as MonoBehaviour)?.Refresh();
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && _gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -193,7 +185,5 @@ namespace UnityEngine
         {
             if (routine != null) routine.Done = true;
         }
-
-        public void StopAllCoroutines() => Engine.StopAll(this);
     }
 }

@@ -2,7 +2,6 @@
 // Material (the engine is not here): assets are files in Resources/ beside the program; images are
 // decoded with StbImageSharp.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -51,8 +50,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
-
         internal TextAsset(byte[] bytes)
         {
             this.bytes = bytes;
@@ -103,23 +100,15 @@ namespace UnityEngine
     {
         private Sprite() { }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite();
         }
     }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-
-        public void SetFloat(string name, float value) { _values[name] = value; }
-        public void SetInt(string name, int value) { _values[name] = value; }
-        public float GetFloat(string name) { return _values.TryGetValue(name, out var v) ? v : 0f; }
-        public int GetInt(string name) { return (int) GetFloat(name); }
+        public void SetFloat(string name, float value) { }
+        public void SetInt(string name, int value) { }
     }
 }

@@ -15,11 +15,6 @@ namespace UnityEngine
             Console.WriteLine("[social] achievements");
         }
 
-        public static void ShowLeaderboardUI()
-        {
-            Console.WriteLine("[social] leaderboard");
-        }
-
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Console.WriteLine("[achievement] " + achievementID + " " + progress.ToString(CultureInfo.InvariantCulture));
@@ -35,7 +30,6 @@ namespace UnityEngine
         private class LocalUser : ILocalUser
         {
             public string id { get { return "gpg-player"; } }
-            public string userName { get { return "Player"; } }
             public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
@@ -52,7 +46,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string id { get; }
-        string userName { get; }
     }
 
     public interface ILocalUser : IUserProfile

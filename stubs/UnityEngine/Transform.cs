@@ -20,9 +20,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
-
         public virtual Vector3 localPosition
         {
             get => _localPosition;
@@ -41,12 +38,6 @@ namespace UnityEngine
         {
             get => _parent == null ? localPosition : _parent.position + Vector3.Scale(_parent.lossyScale, localPosition);
             set => localPosition = _parent == null ? value : Divide(value - _parent.position, _parent.lossyScale);
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => _euler;
-            set => _euler = value;
         }
 
         public Vector3 eulerAngles

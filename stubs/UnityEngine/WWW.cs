@@ -39,7 +39,6 @@ namespace UnityEngine
 
         private WWW(string url, HttpContent content)
         {
-            this.url = url;
             _startFrame = _frames;
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) _error = "malformed URL";
@@ -57,7 +56,6 @@ namespace UnityEngine
             _done = true;
         }
 
-        public string url { get; }
         public override bool keepWaiting { get { return !isDone; } }
         public float progress { get { return _done ? 1f : 0f; } }
 
@@ -137,11 +135,6 @@ namespace UnityEngine
         public void AddField(string fieldName, string value)
         {
             Fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
         }
     }
 }
