@@ -63,14 +63,35 @@ namespace Pics.Controllers
         /// </summary>
         public static class FlurryAndroid
         {
-            public static void Init(string apiKey) => FlurryAgent.Init(apiKey);
-            public static void SetLogEnabled(bool enabled) => FlurryAgent.SetLogEnabled(enabled);
-            public static void OnStartSession() => FlurryAgent.OnStartSession();
-            public static void OnEndSession() => FlurryAgent.OnEndSession();
-            public static void SetUserId(string id) => FlurryAgent.SetUserId(id);
+            public static void Init(string apiKey)
+            {
+                FlurryAgent.Init(apiKey);
+            }
 
-            public static void LogEvent(string name, Dictionary<string, string> parameters) =>
+            public static void SetLogEnabled(bool enabled)
+            {
+                FlurryAgent.SetLogEnabled(enabled);
+            }
+
+            public static void OnStartSession()
+            {
+                FlurryAgent.OnStartSession();
+            }
+
+            public static void OnEndSession()
+            {
+                FlurryAgent.OnEndSession();
+            }
+
+            public static void SetUserId(string id)
+            {
+                FlurryAgent.SetUserId(id);
+            }
+
+            public static void LogEvent(string name, Dictionary<string, string> parameters)
+            {
                 FlurryAgent.LogEvent(name, parameters);
+            }
         }
     }
 }

@@ -22,26 +22,105 @@ namespace Pics.Controllers
             set { SettingsPrefs.Instance.SoundActivity = value; }
         }
 
-        public void RemoveOnClick() => Play(Remove);
-        public void TabCharOnClick() => Play(TabChar);
-        public void PopUpInOnClick() => Play(PopUpIn);
-        public void PopUpOutOnClick() => Play(PopUpOut);
-        public void CloseOnClick() => Play(Close);
-        public void BuyOnClick() => Play(Buy);
-        public void OkOnClick() => Play(Ok);
-        public void LanguageOnClick() => Play(Language);
-        public void SettingLanguageOnClick() => Play(SettingLanguage);
-        public void CheckOnClick() => Play(Check);
-        public void GameInOnClick() => Play(GameIn);
-        public void ContinueOnClick() => Play(Continue);
-        public void SkipOnClick() => Play(Skip);
-        public void SettingOnClick() => Play(Setting);
-        public void BackOnClick() => Play(Back);
-        public void CoinFlytoFieldOnClick() => Play(CoinFlytoField);
-        public void CoinFinishOnClick() => Play(CoinFinish);
-        public void TabFieldOnClick() => Play(TabField);
-        public void SelBuyPackOnClick() => Play(SelBuyPack);
-        public void PackInOnClick() => Play(PackIn);
+        public void RemoveOnClick()
+        {
+            Play(Remove);
+        }
+
+        public void TabCharOnClick()
+        {
+            Play(TabChar);
+        }
+
+        public void PopUpInOnClick()
+        {
+            Play(PopUpIn);
+        }
+
+        public void PopUpOutOnClick()
+        {
+            Play(PopUpOut);
+        }
+
+        public void CloseOnClick()
+        {
+            Play(Close);
+        }
+
+        public void BuyOnClick()
+        {
+            Play(Buy);
+        }
+
+        public void OkOnClick()
+        {
+            Play(Ok);
+        }
+
+        public void LanguageOnClick()
+        {
+            Play(Language);
+        }
+
+        public void SettingLanguageOnClick()
+        {
+            Play(SettingLanguage);
+        }
+
+        public void CheckOnClick()
+        {
+            Play(Check);
+        }
+
+        public void GameInOnClick()
+        {
+            Play(GameIn);
+        }
+
+        public void ContinueOnClick()
+        {
+            Play(Continue);
+        }
+
+        public void SkipOnClick()
+        {
+            Play(Skip);
+        }
+
+        public void SettingOnClick()
+        {
+            Play(Setting);
+        }
+
+        public void BackOnClick()
+        {
+            Play(Back);
+        }
+
+        public void CoinFlytoFieldOnClick()
+        {
+            Play(CoinFlytoField);
+        }
+
+        public void CoinFinishOnClick()
+        {
+            Play(CoinFinish);
+        }
+
+        public void TabFieldOnClick()
+        {
+            Play(TabField);
+        }
+
+        public void SelBuyPackOnClick()
+        {
+            Play(SelBuyPack);
+        }
+
+        public void PackInOnClick()
+        {
+            Play(PackIn);
+        }
 
         private void Play(AudioClip clip)
         {

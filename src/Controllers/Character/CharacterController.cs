@@ -18,7 +18,7 @@ namespace Pics.Controllers.Character
 
         public char Letter { get; private set; } = ' ';
 
-        private TextMeshProUGUI Text => _text != null ? _text : _text = GetComponent<TextMeshProUGUI>();
+        private TextMeshProUGUI Text => _text ?? (_text = GetComponent<TextMeshProUGUI>());
 
         public void SetCharacter(char letter)
         {

@@ -55,7 +55,9 @@ namespace Pics.Controllers.Game
             for (int i = count - 1; i > 0; i--)
             {
                 int j = random.Next(i + 1);
-                (order[i], order[j]) = (order[j], order[i]);
+                int temp = order[i];
+                order[i] = order[j];
+                order[j] = temp;
             }
             float size = _bodyPanel.rect.width / (Columns + 1);
             foreach (int i in order)
