@@ -136,12 +136,12 @@ namespace Pics.Host
             var dialogs = DialogController.Instance.Stack;
             if (values > 1 || method.GetParameters().Count(p => !p.HasDefaultValue) > 1)
                 return "a button passes at most one value";
-            if (button != null && (!button.enabled || !button.interactable))
+            if (button != null && !button.enabled)
                 return "its button is turned off";
             if (dialogs.Count > 0 && !Up(component.transform).Contains(dialogs.Peek().transform))
                 return "the open dialog " + dialogs.Peek().GetType().Name + " covers it";
             // The purchase-complete listeners the scene wires to a store button: only the store calls them, after a paid purchase.
-            if (Up(component.transform).Last().GetComponentsInChildren<IAPButton>(true).Any(iap => iap.onPurchaseCompleteTargets
+            if (Up(component.transform).Last().gameObject.GetComponentsInChildren<IAPButton>(true).Any(iap => iap.onPurchaseCompleteTargets
                     .Where((listener, i) => listener == component && iap.onPurchaseCompleteMethods[i] == method.Name).Any()))
                 return "only the store calls it, after a paid purchase";
             return null;
