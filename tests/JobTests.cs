@@ -180,14 +180,16 @@ public class JobTests : GameTest
         Do("press GameController.ContinueOnClick", "wait 2");
         Assert.Equal("HORSE", Word());
 
-        // Back keeps the opened circles, the hint letters and the play time.
-        Do("tap 10 10", "wait 3");
+        // Back keeps the opened circles, the bought tap, the hint letters and the play time.
+        Do("tap 10 10", "tap 20 20", "tap 30 30", "tap 40 40", "wait 3");
         game.UseAHint(true);
         Do("wait 2", "back", "wait 2");
         Assert.Equal(Screens.Main, Current);
         Assert.True(Prefs.GetSecondGame("animals") >= 5);
+        Assert.Matches("^1\\D+4$", Pack("animals").PackView.ProgressText.text);
         Play("animals");
-        Assert.Equal(1, Find<HiddenPictureController>().CircleMasksCount);
+        Assert.Equal(4, Find<HiddenPictureController>().CircleMasksCount);
+        Assert.Equal(0, Find<HiddenPictureController>().MoreSteps());
         Assert.True(Slots()[0].ActivityBlock && Slots()[0].GetChar() == 'H');
 
         // After the last level the game returns to the pack list.
@@ -281,10 +283,14 @@ public class JobTests : GameTest
         Assert.StartsWith("23:59:", time);
         Do("wait 2");
         Assert.NotEqual(time, promo.TimeText.text);
-        Do("press PromoDialog.Close", "wait 1");
+        Do("back", "wait 1");
         Assert.Contains("50", Top<MoneyDialogController>().BodyText.text);
         Do("back", "wait 1");
         Assert.Equal(250, Prefs.MoneyAmount);
+        // Closed with Back, the promo no longer hears its countdown: at zero the shop stays, and Back closes it.
+        UnitySingleton<PromoController>.Instance.SetTime(DateTime.Now.AddSeconds(1));
+        Do("press Header.MoneyOnClick", "wait 2", "back", "wait 1");
+        Assert.Null(Find<BuyMoneyController>());
     }
 
     [Fact]
@@ -305,6 +311,7 @@ public class JobTests : GameTest
         Do("press SettingDialogController.ShowLanguageDialog", "wait 1", "press LanguageSettingDialogController.SetUpLanguage de", "wait 1");
         Assert.Equal("de", Prefs.CurrentLanguage);
         Assert.Equal("Tiere", Pack("animals").PackView.TitleText.text);
+        Assert.Equal("Zuhause", Pack("home").PackView.TitleText.text);
         Assert.Contains("Neue Pakete", Screen());
         Do("back", "wait 1");
         Play("animals");

@@ -20,8 +20,9 @@ public class ModelTests : GameTest
         Prefs.MoneyAmount = 321;
         Prefs.SetCurrentLevelPack("animals", 2, "en", false);
         Prefs.SetCurrentLevelPack("food", -1, "ru", false);
+        Prefs.SetCurrentLevelPack("food", 1, "it", false);
         // A finished pack (-1) counts as MaxCountLevel in the version.
-        Assert.Equal(2 + ProgressController.MaxCountLevel, new GameState(new GameState().GetParametersString()).Version);
+        Assert.Equal(3 + ProgressController.MaxCountLevel, new GameState(new GameState().GetParametersString()).Version);
         Prefs.SetCurrentLevelPack("food", 3, "ru", false);
         var text = new GameState().GetParametersString();
 
@@ -63,7 +64,7 @@ public class ModelTests : GameTest
         var config = Config.Instance;
         var file = Data("config.json");
         var text = ConfigText("7", Pack("animals", 2, "standard", false, "Beasts"), Pack("home", 1, "new", false, "Old home"),
-            Pack("transport", 1, "sale", true, "Transport"), Pack("extra", 1, "standard", false, "Extra"));
+            Pack("transport", 2, "sale", true, "Transport"), Pack("extra", 1, "standard", false, "Extra"));
         config.UpdateConfig(new Config(text));
         Engine.Run(1);
 
@@ -84,8 +85,8 @@ public class ModelTests : GameTest
         Assert.DoesNotContain(config.Packs, p => p.Id == "more");
         Assert.Equal(text, File.ReadAllText(file));
 
-        // Shown again when a newer config clears the hidden flag.
-        config.UpdateConfig(new Config(ConfigText("8", Pack("transport", 1, "sale", false, "Transport"))));
+        // Hidden above and shown again here in the same refresh, while the pack version rises too.
+        config.UpdateConfig(new Config(ConfigText("8", Pack("transport", 3, "sale", false, "Transport"))));
         Engine.Run(1);
         Assert.Contains("transport", Packs());
     }

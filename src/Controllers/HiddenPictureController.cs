@@ -300,6 +300,8 @@ namespace Pics.Controllers
             // The count must be 8 or fewer, and each entry needs three floats. float.Parse follows
             // the current culture, as does the float formatting when saving.
             CircleMasksCount = int.Parse(str2);
+            // Circles past the free count were bought taps, which Clear() reset.
+            _buyCountClick = Math.Max(0, CircleMasksCount - _setting.CountCardOnClick);
             Steps.SetCountClickMoment(CircleMasksCount);
             for (var key = 0; key < CircleMasksCount; ++key)
             {

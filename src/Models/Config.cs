@@ -150,9 +150,12 @@ namespace Pics.Models
                 {
                     // An existing pack is replaced only by a higher pack version, and its purchase
                     // state is kept.
+                    var hidden = findPack.Hidden;
                     if (findPack.Version < pack.Version)
                     {
                         findPack.UpdatePack(pack, findPack.Purchased);
+                        // UpdatePack copied the new hidden flag; the old one stays for the check below.
+                        findPack.Hidden = hidden;
                     }
 
                     // True when the hidden flags differ.
@@ -228,13 +231,13 @@ namespace Pics.Models
         {
             foreach (var pack in Packs)
             {
-                // Packs that are not purchased, or have no view, show no progress.
-                if (!pack.Purchased || pack.PackView == null)
+                // Packs without a view show nothing; a view shows the title, the price or the progress.
+                if (pack.PackView == null)
                 {
                     continue;
                 }
 
-                pack.PackView.ShowProgressPack();
+                pack.PackView.UpdatePackView();
             }
         }
 

@@ -48,6 +48,7 @@ namespace Pics.Models
                     AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Portuguese, true);
                     AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.German, true);
                     AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Spanish, true);
+                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Italian, true);
                     AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.French);
                 }
             }

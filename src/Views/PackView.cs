@@ -28,6 +28,17 @@ namespace Pics.Views
 
         public Pack Packages { get; private set; }
 
+        /// <summary>
+        /// The list is shown again (e.g. the main screen after a level): the progress may have moved.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (Packages != null && Packages.Purchased)
+            {
+                ShowProgressPack();
+            }
+        }
+
         public void FillPack(Pack pack)
         {
             Packages = pack;
@@ -69,11 +80,10 @@ namespace Pics.Views
         }
 
         /// <summary>
-        /// Levels passed in the current language; also re-reads the title after a language change.
+        /// Levels passed in the current language.
         /// </summary>
         public void ShowProgressPack()
         {
-            TitleText.text = Packages.Title;
             ProgressText.text = ProgressController.ProgressText(Packages.Id);
         }
 

@@ -133,7 +133,7 @@ namespace Pics.Controllers.Dialog
             AnalyticsDialog("promo_dialog_buy_false");
         }
 
-        public void Close()
+        public override void Close(bool fromController = false)
         {
             Sounds.CloseOnClick();
             Closes();
