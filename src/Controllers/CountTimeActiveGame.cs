@@ -33,7 +33,7 @@ namespace Pics.Controllers
             {
                 if (_countSeconds >= address)
                 {
-                    EventAchiev();
+                    EventAchiev(address);
                 }
                 else
                 {
@@ -53,7 +53,7 @@ namespace Pics.Controllers
                 {
                     if (_countSeconds == address)
                     {
-                        EventAchiev();
+                        EventAchiev(address);
                         break;
                     }
                     if(address>SecondsAchiev[SecondsAchiev.Length-1])return;
@@ -69,20 +69,21 @@ namespace Pics.Controllers
         }
 
         /// <summary>
-        /// Only the first three thresholds map to achievement IDs; any other count reports nothing.
+        /// Only the first three thresholds map to achievement IDs; any other threshold reports
+        /// nothing.
         /// </summary>
-        private void EventAchiev()
+        private void EventAchiev(int address)
         {
             var temp = string.Empty;
-            if (SecondsAchiev[0] == _countSeconds)
+            if (SecondsAchiev[0] == address)
             {
                 temp = "ACHIEVEMENT_ID_1";
             }
-            else if (SecondsAchiev[1] == _countSeconds)
+            else if (SecondsAchiev[1] == address)
             {
                 temp = "ACHIEVEMENT_ID_2";
             }
-            else if (SecondsAchiev[2] == _countSeconds)
+            else if (SecondsAchiev[2] == address)
             {
                 temp = "ACHIEVEMENT_ID_3";
             }

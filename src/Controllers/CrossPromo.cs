@@ -92,6 +92,10 @@ namespace Pics.Controllers
                                     Function();
                                 });
                         }
+                        else
+                        {
+                            Function();
+                        }
                     }
                     else
                     {

@@ -256,7 +256,7 @@ namespace Pics.Controllers
         private void JoinVkShowDialog(bool group, Action finish)
         {
             var setting = UnitySingleton<Setting.Setting>.Instance;
-            SocialPlatformFactory.Instance.CurrentSocialPlatfom().JoinGroup(group ? setting.GameVk : setting.GroupVk,
+            SocialPlatformFactory.Instance.CurrentSocialPlatfom().JoinGroup(group ? setting.GroupVk : setting.GameVk,
                 succes =>
                 {
                     if (succes)

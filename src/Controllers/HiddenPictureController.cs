@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using DG.Tweening;
@@ -281,7 +282,8 @@ namespace Pics.Controllers
                 if (i < _circleMasks.Length)
                     output.Append(";");
                 var vector4 = _circleMasks[i];
-                output.Append(vector4.x + "," + vector4.y + "," + vector4.z);
+                output.Append(vector4.x.ToString(CultureInfo.InvariantCulture) + "," + vector4.y.ToString(CultureInfo.InvariantCulture) + "," +
+                              vector4.z.ToString(CultureInfo.InvariantCulture));
             }
 
             return output.ToString();
@@ -297,8 +299,8 @@ namespace Pics.Controllers
             var strArray1 = str1.Split(chArray1);
             var str2 = strArray1[0];
 
-            // The count must be 8 or fewer, and each entry needs three floats. float.Parse follows
-            // the current culture, as does the float formatting when saving.
+            // The count must be 8 or fewer, and each entry needs three floats, written and parsed
+            // in the invariant culture so that a decimal comma cannot split them.
             CircleMasksCount = int.Parse(str2);
             // Circles past the free count were bought taps, which Clear() reset.
             _buyCountClick = Math.Max(0, CircleMasksCount - _setting.CountCardOnClick);
@@ -308,9 +310,9 @@ namespace Pics.Controllers
                 var str3 = strArray1[key + 1];
                 var chArray2 = new[] {','};
                 var strArray2 = str3.Split(chArray2);
-                var x = float.Parse(strArray2[0]);
-                var y = float.Parse(strArray2[1]);
-                var z = float.Parse(strArray2[2]);
+                var x = float.Parse(strArray2[0], CultureInfo.InvariantCulture);
+                var y = float.Parse(strArray2[1], CultureInfo.InvariantCulture);
+                var z = float.Parse(strArray2[2], CultureInfo.InvariantCulture);
                 _circleMasks[key] = new Vector4(x, y, z, 0.0f);
             }
 

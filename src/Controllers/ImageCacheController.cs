@@ -118,6 +118,13 @@ namespace Pics.Controllers
                 // an orphan file rather than a listed file that is missing.
                 cache.Remove(nameRemove);
                 _prefs.CacheImageNameFile = cache;
+                Sprite sprite;
+                if (Cache.TryGetValue(nameRemove, out sprite))
+                {
+                    // The texture read from disk is released with its sprite.
+                    Destroy(sprite.texture);
+                    Destroy(sprite);
+                }
                 Cache.Remove(nameRemove);
                 File.Delete(Application.persistentDataPath + LoadSing.InclinedLine + LoadSing.LocalCashe +
                             LoadSing.InclinedLine + nameRemove);
@@ -169,7 +176,10 @@ namespace Pics.Controllers
         {
             var nameSprite = NameSprite(path);
 
-            if (_load.ContainsKey(nameSprite)) _load.Remove(nameSprite);
+            if (!_load.ContainsKey(nameSprite)) return;
+            // Only this requester's callback goes; the download stays shared with the others.
+            _load[nameSprite] -= loadSprite;
+            if (_load[nameSprite] == null) _load.Remove(nameSprite);
         }
 
 
@@ -195,6 +205,7 @@ namespace Pics.Controllers
         {
             var www = new WWW(url);
             yield return www;
+            if (!string.IsNullOrEmpty(www.error)) yield break;
             var sprite = CreateSprite(www, id);
             if (sprite == null) yield break;
             sprite.name = id;

@@ -23,6 +23,8 @@ namespace Pics.Controllers
         /// </summary>
         public void SetParentTransformToMove(Transform transformParent, Action triangleDoMoveFinish = null)
         {
+            // An unfinished glide is dropped with its callback, so it cannot restart the following.
+            transform.DOKill();
             _animation = false;
             TransformParent = transformParent;
 

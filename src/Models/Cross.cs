@@ -19,8 +19,11 @@ namespace Pics.Models
 			Color color;
 			try
 			{
-				// Blue is used only when this call throws.
-				ColorUtility.TryParseHtmlString(json["backgroundColor"].Value, out color);
+				// Blue is used when the colour is missing or not an HTML colour string.
+				if (!ColorUtility.TryParseHtmlString(json["backgroundColor"].Value, out color))
+				{
+					color = Color.blue;
+				}
 			}
 			catch (System.Exception)
 			{

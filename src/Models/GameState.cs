@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 using Pics.Controllers.Progress;
@@ -134,9 +135,9 @@ namespace Pics.Models
             }
             if (_parameters.ContainsKey(PurchasedPack))
             {
-                // An empty pack string splits to one empty entry, and packData[1] then throws. The
-                // same happens for any entry without '$' or any language without '-'.
-                string[] packMsd = _parameters[PurchasedPack].Split(DelimiterComma);
+                // An empty pack string gives no entries. An entry without '$' or a language without
+                // '-' throws at packData[1] or languageData[1].
+                string[] packMsd = _parameters[PurchasedPack].Split(new[] {DelimiterComma}, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string packs in packMsd)
                 {
                     string[] packData = packs.Split(DelimiterDollar);

@@ -100,9 +100,11 @@ namespace UnityEngine
     {
         private Sprite() { }
 
+        public Texture2D texture { get; private set; }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite();
+            return new Sprite { texture = texture };
         }
     }
 

@@ -327,11 +327,17 @@ namespace Pics.Controllers.Game {
         }
 
         /// <summary>
-        /// Kills any pending shine start first, so only one delay is waiting at a time.
+        /// Kills any pending shine start and any running pass first, so only one delay is waiting
+        /// at a time.
         /// </summary>
         public void RestartEffector() {
             if(_sequenceEffector!=null) {
                 _sequenceEffector.Kill();
+            }
+            if(_coroutineEffector!=null) {
+                StopCoroutine(_coroutineEffector);
+                _coroutineEffector = null;
+                Effector.YOffset = -1;
             }
             StartEffector();
         }
@@ -520,6 +526,8 @@ namespace Pics.Controllers.Game {
                 }
             }
             else {
+                // StartGame(Pack) blocked input, and Back does nothing while it is blocked.
+                Sequence.NotPressed();
                 Back(true);
                 if (!_tutorialPack) {
                     string achievement_all = "ACHIEVEMENT_ID_ALL_LEVELS_MAIN_LANGUAGE";
@@ -776,6 +784,7 @@ namespace Pics.Controllers.Game {
                     _analytics.TrackEvent($"first_session_tutorial_level_complete_{_currentLevel.NumberLevel + 1}");
                 }
                 _analytics.TrackEvent("time_pack_level", _currentPack.Id+" "+_currentLevel.NumberLevel, _secondGame);
+                _secondGame = 0;
                 _analytics.TrackEvent("click_pack_level", "circleMaskCount", _pictureController.HiddenPicture.CircleMasksCount);
                 _answer.BlockClearOnClick();
                 //Чтобы игра не открывала новый уровень во время смены активности.

@@ -20,7 +20,7 @@ namespace Pics.Controllers.Game
             _actMoney = actMoney;
             // The stored callback fires only after the grow tween completes, so the counter
             // updates at the largest scale.
-            RectTransformMoney.DOScale(new Vector2(1.2f, 1.2f), Duration).OnComplete(PlayeAnimationOne);
+            RectTransformMoney.DOScale(new Vector3(1.2f, 1.2f, 1f), Duration).OnComplete(PlayeAnimationOne);
         }
 
         private void PlayeAnimationOne()
@@ -33,7 +33,7 @@ namespace Pics.Controllers.Game
 
         private void PlayAnimationTwo()
         {
-            RectTransformMoney.DOScale(new Vector2(1f, 1f), Duration);
+            RectTransformMoney.DOScale(new Vector3(1f, 1f, 1f), Duration);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Pics.Controllers.Initialize
 {
     /// <summary>
     /// Calls Initialized() on each listed object during Awake. An object without an IInitialized
-    /// component, or one that throws, is skipped silently.
+    /// component, or one that throws, is skipped with the error logged.
     /// </summary>
     public class Initialized : MonoBehaviour
     {
@@ -19,8 +19,9 @@ namespace Pics.Controllers.Initialize
                 {
                     initialized.GetComponent<IInitialized>().Initialized();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Debug.LogError(e);
                 }
         }
     }

@@ -49,6 +49,12 @@ namespace Pics.Controllers.Main
 				// The Contains checks stop a pack that is updated twice from appearing twice.
 				if (!_purchasedPack.Contains(pack.PackView))
 				{
+					if (_notPurchasedPack.Contains(pack.PackView))
+					{
+						_notPurchasedPack.Remove(pack.PackView);
+						_scrollController.Remove();
+					}
+
 					_purchasedPack.Add(pack.PackView);
 					_purchasedScrollController.LoadPackGrid(pack.PackView);
 				}
@@ -61,6 +67,7 @@ namespace Pics.Controllers.Main
 				if (_purchasedPack.Contains(pack.PackView))
 				{
 					_purchasedPack.Remove(pack.PackView);
+					_purchasedScrollController.Remove();
 				}
 
 				_notPurchasedPack.Add(pack.PackView);

@@ -659,8 +659,8 @@ namespace Pics.Controllers.Main
         /// </summary>
         public int CurrentPositionBuy
         {
-            get { return PlayerPrefs.GetInt(_currentLevelPack, 0); }
-            set { PlayerPrefs.SetInt(_currentLevelPack, value); }
+            get { return PlayerPrefs.GetInt(_currentPositionBuy, 0); }
+            set { PlayerPrefs.SetInt(_currentPositionBuy, value); }
         }
 
         /// <summary>

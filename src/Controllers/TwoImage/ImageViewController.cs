@@ -81,7 +81,10 @@ namespace Pics.Controllers.TwoImage
 
         public void Clear()
         {
-            // Zero-duration fades hide both layers at once.
+            // A running fade is killed first, or it would bring a layer back. Zero-duration fades
+            // then hide both layers at once.
+            _canvasJacketDefault.DOKill();
+            _canvasImage.DOKill();
             _canvasJacketDefault.DOFade(0f, 0);
             _canvasImage.DOFade(0f, 0);
             _activityJacket = false;

@@ -548,9 +548,11 @@ namespace Pics.Controllers.Dialog.BuyMoney
             DialogController.ShowMoneyDialogController(money, keyTitle, keyContent, () =>
             {
                 // When the caller asked to close after a purchase, the close goes straight to the
-                // base class, skipping the close sound and the _close callback.
+                // base class, skipping the close sound and the _close callback; the ticker callback
+                // is removed as in Close.
                 if (_closeAfterPurchase)
                 {
+                    _tick.ClearEvent(UpdatePromo);
                     base.Close();
                 }
                 Sequence.NotPressed();

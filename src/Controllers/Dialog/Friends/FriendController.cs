@@ -45,11 +45,11 @@ namespace Pics.Controllers.Dialog.Friends
 
             Names.text = userInfo.Name;
 
-            // The photo is replaced only when a real picture was loaded. The default sprite keeps
-            // DefaultPhoto in place.
+            // The photo is replaced only when a real picture was loaded for the friend the row still
+            // shows. The default sprite keeps DefaultPhoto in place.
             ImageCacheController.Instance.LoadSpriteCache(userInfo.ProfilePictureUrl, (sprite, defaultSprite) =>
             {
-                if (!defaultSprite)
+                if (!defaultSprite && _socialUser == userInfo)
                 {
                     Photo.sprite = sprite;
                 }
