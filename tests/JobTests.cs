@@ -22,7 +22,7 @@ namespace Pics.Tests;
 /// <summary>One test a job of ../shared/JOBS.md, through the host's scenes on the stand-ins.</summary>
 public class JobTests : GameTest
 {
-    private const string Ann = """{"facebook": {"id": "fb1", "name": "Ann", "friends": [{"id": "fb2", "name": "Bob", "app": true}, {"id": "fb3", "name": "Cid"}]}}""";
+    private const string Ann = """{"facebook": {"id": "fb1", "name": "Ann", "friends": [{"id": "fb2", "name": "Bob", "photo": "http://pics.test/icons/none.png", "app": true}, {"id": "fb3", "name": "Cid"}]}}""";
 
     /// <summary>Ann signed in to the sign-in stand-in, and the server's store holding these profiles.</summary>
     private static void SignedIn(string store) => StartPlain(before: () =>
@@ -180,15 +180,18 @@ public class JobTests : GameTest
         Do("press GameController.ContinueOnClick", "wait 2");
         Assert.Equal("HORSE", Word());
 
-        // Back keeps the opened circles, the bought tap, the hint letters and the play time.
+        // Back keeps the opened circles, the bought tap, the hint letters and the play time, on a
+        // system whose decimal separator is a comma too.
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Do("tap 10 10", "tap 20 20", "tap 30 30", "tap 40 40", "wait 3");
         game.UseAHint(true);
+        var circles = Find<HiddenPictureController>().CirclesAndCurrentCountToString();
         Do("wait 2", "back", "wait 2");
         Assert.Equal(Screens.Main, Current);
         Assert.True(Prefs.GetSecondGame("animals") >= 5);
         Assert.Matches("^1\\D+4$", Pack("animals").PackView.ProgressText.text);
         Play("animals");
-        Assert.Equal(4, Find<HiddenPictureController>().CircleMasksCount);
+        Assert.Equal(circles, Find<HiddenPictureController>().CirclesAndCurrentCountToString());
         Assert.Equal(0, Find<HiddenPictureController>().MoreSteps());
         Assert.True(Slots()[0].ActivityBlock && Slots()[0].GetChar() == 'H');
 
@@ -402,6 +405,8 @@ public class JobTests : GameTest
         Pack("animals").PackView.OnClick();
         Do("wait 2");
         Assert.Contains("Bob", UnityEngine.Object.FindObjectsOfType<PeopleController>().Select(p => p.NameText.text));
+        // Bob's photo fails to download, so nothing is kept for him.
+        Assert.DoesNotContain("fb2", Prefs.CacheImageNameFile);
         Do("back", "wait 2");
         // Asking friends lists the others; an invite pays the hint price once.
         ShareManager.Instance.AskFriends();

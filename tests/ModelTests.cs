@@ -47,6 +47,9 @@ public class ModelTests : GameTest
             state.SaveState();
         }
         Assert.Equal(321, Prefs.MoneyAmount);
+        // A player without bought packs sends an empty pack string; its coins still come back.
+        new GameState("m;5;ad;0;pck;;v;0").SaveState();
+        Assert.Equal(5, Prefs.MoneyAmount);
     }
 
     private static string Pack(string id, int version, string type, bool hidden, string title) => $$"""

@@ -282,7 +282,8 @@ namespace Pics.Controllers
                 if (i < _circleMasks.Length)
                     output.Append(";");
                 var vector4 = _circleMasks[i];
-                output.Append(vector4.x.ToString(CultureInfo.InvariantCulture) + "," + vector4.y.ToString(CultureInfo.InvariantCulture) + "," +
+                output.Append(vector4.x.ToString(CultureInfo.InvariantCulture) + "," +
+                              vector4.y.ToString(CultureInfo.InvariantCulture) + "," +
                               vector4.z.ToString(CultureInfo.InvariantCulture));
             }
 
