@@ -12,7 +12,7 @@ using static Pics.Tests.Game;
 
 namespace Pics.Tests;
 
-/// <summary>The branches around the jobs: failed downloads, the shop's offers, the tutorial's start.</summary>
+/// <summary>The branches around the scenarios: failed downloads, the shop's offers, the tutorial's start.</summary>
 public class FlowTests : GameTest
 {
     [Fact]

@@ -19,8 +19,8 @@ using Screens = Pics.Controllers.Screens.ScreensControllers.Screens;
 
 namespace Pics.Tests;
 
-/// <summary>One test a job of ../shared/JOBS.md, through the host's scenes on the stand-ins.</summary>
-public class JobTests : GameTest
+/// <summary>The game's scenarios from start to end, through the host's scenes on the stand-ins.</summary>
+public class ScenarioTests : GameTest
 {
     private const string Ann = """{"facebook": {"id": "fb1", "name": "Ann", "friends": [{"id": "fb2", "name": "Bob", "photo": "http://pics.test/icons/none.png", "app": true}, {"id": "fb3", "name": "Cid"}]}}""";
 
@@ -33,7 +33,7 @@ public class JobTests : GameTest
     });
 
     [Fact]
-    public void Job01StartAndFirstStartInstall()
+    public void StartAndFirstStartInstall()
     {
         Start();
         foreach (var path in new[] {"config.json", "configTutorial.json", "animals/levels.json", "food/levels.json", "tutorialPack/levels.json"})
@@ -58,7 +58,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02TutorialPack()
+    public void TutorialPack()
     {
         Start();
         Assert.Equal(Screens.Game, Current);
@@ -85,7 +85,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03PackList()
+    public void PackList()
     {
         StartPlain();
         // Not bought packs in the grid, types sale then new first; bought ones in the row.
@@ -104,7 +104,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04BuyAPack()
+    public void BuyAPack()
     {
         StartPlain();
         Pack("transport").PackView.OnClick();
@@ -142,7 +142,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05PackProgress()
+    public void PackProgress()
     {
         StartPlain(before: () => Prefs.SetCurrentLevelPack("animals", 2, "en", false));
         var progress = MainController.Instance.ProgressController;
@@ -164,7 +164,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06PlayALevel()
+    public void PlayALevel()
     {
         StartPlain();
         Play("animals");
@@ -206,7 +206,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07HintsAndSkip()
+    public void HintsAndSkip()
     {
         StartPlain();
         Play("animals");
@@ -250,7 +250,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08CoinShop()
+    public void CoinShop()
     {
         StartPlain();
         Do("press Header.MoneyOnClick");
@@ -277,7 +277,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09PromoAndDailyBonus()
+    public void PromoAndDailyBonus()
     {
         StartPlain();
         Prefs.NextDateTimeStartPromo = DateTime.Now.AddSeconds(-1);
@@ -299,7 +299,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10SettingsAndLanguage()
+    public void SettingsAndLanguage()
     {
         StartPlain(before: () => Social(Ann));
         Do("press Header.SettingButton");
@@ -324,7 +324,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11BackKeyAndExit()
+    public void BackKeyAndExit()
     {
         StartPlain();
         Pack("animals").PackView.OnClick();
@@ -344,7 +344,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12ProgressKeptWithServerAndCloud()
+    public void ProgressKeptWithServerAndCloud()
     {
         SignedIn("""{"Profiles": {"s1": {"State": "m;777;ad;1;pck;animals$en-0,food$en-0,home$en-2;v;2"}}, "Links": {"fb:fb1": "s1"}}""");
         Do("wait 2");
@@ -365,7 +365,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13ConfigRefresh()
+    public void ConfigRefresh()
     {
         StartPlain();
         // The server's newer config adds body, updates home and shows nature again.
@@ -378,7 +378,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14CrossPromotion()
+    public void CrossPromotion()
     {
         StartPlain();
         var cross = MainController.Instance.CrossPromo;
@@ -396,7 +396,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15Friends()
+    public void Friends()
     {
         SignedIn("""{"Profiles": {"s2": {"Scores": {"en/animals": 3}}}, "Links": {"fb:fb2": "s2"}}""");
         Do("wait 1");
@@ -420,7 +420,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16RateDialog()
+    public void RateDialog()
     {
         StartPlain(before: () => Prefs.SetCurrentLevelPack("food", 10, "en", false));
         Play("animals");
@@ -449,7 +449,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17RemindersAchievementsPlayTime()
+    public void RemindersAchievementsPlayTime()
     {
         StartPlain("Russian", () => Prefs.CountTimeActivityGame = 240);
         foreach (var id in new[] {0, 2, 3})
@@ -468,7 +468,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18PictureCache()
+    public void PictureCache()
     {
         StartPlain();
         // Server icons are downloaded into LocalCache with their dates; local icons come from Resources.
@@ -498,7 +498,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19Ads()
+    public void Ads()
     {
         StartPlain(before: () => Prefs.AppodealInterstitialCurrent = 4);
         Pics.Controllers.Setting.Setting.Instance.ProbabilityShowInterstitial = 1.1f;
