@@ -41,7 +41,7 @@ public class FlowTests : GameTest
     {
         StartPlain();
         // Inside the promo window: the promo slot with its countdown and the next offer's coins.
-        Prefs.CurrentDateTimeStarPromo = DateTime.Now.AddHours(-1);
+        Prefs.CurrentDateTimeStartPromo = DateTime.Now.AddHours(-1);
         Prefs.CurrentPositionBuy = 1;
         Do("press Header.MoneyOnClick");
         var shop = Top<BuyMoneyController>();
@@ -52,7 +52,7 @@ public class FlowTests : GameTest
         Assert.False(Prefs.StartShareActivity);
 
         // Outside it: closed before ShowTimeShare nothing starts; closed after it the doubled sale starts.
-        Prefs.CurrentDateTimeStarPromo = DateTime.Now.AddHours(-30);
+        Prefs.CurrentDateTimeStartPromo = DateTime.Now.AddHours(-30);
         Do("press Header.MoneyOnClick", "back", "wait 1");
         Assert.False(Prefs.StartShareActivity);
         Do("press Header.MoneyOnClick", "wait 3", "back", "wait 1");

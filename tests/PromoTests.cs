@@ -32,7 +32,7 @@ public class PromoTests : GameTest
         Assert.Equal(0, Step(0, false));
         // The next window opens TimePromo + TimeNotPromo hours on; until then nothing moves.
         Assert.True(Near(DateTime.Now.AddHours(72), Prefs.NextDateTimeStartPromo));
-        Assert.True(Near(DateTime.Now, Prefs.CurrentDateTimeStarPromo));
+        Assert.True(Near(DateTime.Now, Prefs.CurrentDateTimeStartPromo));
         Prefs.PromoBuyMoney = true;
         main.ProcessingPromo();
         Assert.Equal(0, Prefs.CurrentPositionBuy);
@@ -50,7 +50,7 @@ public class PromoTests : GameTest
     {
         StartPlain();
         // Started TimePromo hours ago: the window has closed, the daily bonus comes instead.
-        Prefs.CurrentDateTimeStarPromo = DateTime.Now.AddHours(-24);
+        Prefs.CurrentDateTimeStartPromo = DateTime.Now.AddHours(-24);
         Prefs.SetNextDateBonus(DateTime.Now.AddSeconds(-1));
         MainController.Instance.ShowPromoDialog();
         Do("wait 1");
@@ -61,7 +61,7 @@ public class PromoTests : GameTest
         Assert.Null(Top<Dialog>());
 
         // Inside the window: the offer at the current position, then no bonus (already taken).
-        Prefs.CurrentDateTimeStarPromo = DateTime.Now.AddHours(-23);
+        Prefs.CurrentDateTimeStartPromo = DateTime.Now.AddHours(-23);
         Prefs.CurrentPositionBuy = 3;
         MainController.Instance.ShowPromoDialog();
         Do("wait 1");

@@ -156,7 +156,7 @@ namespace Pics.Models
             _prefs.SetCurrentLevelPack(Id, 0);
             _prefs.SetPackNotLoad(Id, false);
             _prefs.SetCircleVector4List(Id, string.Empty);
-            _prefs.SetCharUseOrHandlerOpen(Id, -1);
+            _prefs.SetCharsCountOpen(Id, -1);
         }
 
         public void LoadValue() { }

@@ -92,7 +92,7 @@ namespace Pics.Controllers.Game {
         private Main.SettingsPrefs _prefs;
 
 
-        private bool _gameLocale;
+        private bool _repeatedPassage;
         private DialogController _dialogController;
         private Analytics _analytics;
         private Progress.FriendsUsingAppController _friendsUsingAppController;
@@ -172,12 +172,12 @@ namespace Pics.Controllers.Game {
         private void Beggar() {
             DateTime currentDate = DateTime.Now;
             if (!_tutorialPack && _prefs.BeggarActivityDialog && _prefs.DateStartBeggar < currentDate && new GameState().Version >= _setting.CountLevelForBeggar && !_showAdversting) {
-                UnitySingleton<Connecting>.Instance.IsConnectionInternet((bool activity) => {
+                UnitySingleton<Connecting>.Instance.IsConnectionInternet((bool connected) => {
                     // ActivityGame is checked again here because the connection check answers
                     // later and the round may have ended by then.
-                    if(activity && ActivityGame) {
+                    if(connected && ActivityGame) {
                         ActivityGame = false;
-                        Action method = () => {
+                        Action turnOffBeggar = () => {
                             _activityBeggar = false;
                             ActivityGame = true;
                             _prefs.BeggarActivityDialog = false;
@@ -191,8 +191,8 @@ namespace Pics.Controllers.Game {
                             _prefs.DateStartBeggar = currentDate.AddDays(_setting.CountStepDayBeggar);
                         }, "beggar_rate",() => {
                             Application.OpenURL(_setting.UrlPlayMarket);
-                            method();
-                        }, method);
+                            turnOffBeggar();
+                        }, turnOffBeggar);
                     }
                 });                
             }
@@ -228,7 +228,7 @@ namespace Pics.Controllers.Game {
             Sequence.InPressed();
             _currentPack = pack;
             _levels = new LoadJSON.LoadLevelsJson(_currentPack.Id);
-            _gameLocale = _prefs.ActivityCurrentLevelPackRepeatedPassage(_currentPack.Id);
+            _repeatedPassage = _prefs.ActivityCurrentLevelPackRepeatedPassage(_currentPack.Id);
             HeaderTitleController.SetGame(pack.Title, pack.UrlIcon);
             _tutorialPack = pack.Id.Equals(Config.Instance.TutorialPack.Id);
             //Появление HintPanel.
@@ -387,7 +387,7 @@ namespace Pics.Controllers.Game {
             // every time the dialog is closed.
             _currentSecondsShowHint = _setting.TimeToHint;
             int currentNumberLevel;
-            if(_gameLocale) {
+            if(_repeatedPassage) {
                 currentNumberLevel = _prefs.GetCurrentLevelPackRepeatedPassage(_currentPack.Id);
             }
             else {
@@ -398,8 +398,8 @@ namespace Pics.Controllers.Game {
             HeaderTitleController.SetGame(currentNumberLevel+1, false);
             _countFalseAnswer = 0;
 
-            CharsAnimationDoScale.StartAnimation(new Vector3(1, 1, 1), null, _firstStartTutorial);
-            AnswerAnimationDoScaleController.StartAnimation(new Vector3(1, 1, 1), null, _firstStartTutorial);
+            CharsAnimationDoScale.StartAnimation(Vector3.one, null, _firstStartTutorial);
+            AnswerAnimationDoScaleController.StartAnimation(Vector3.one, null, _firstStartTutorial);
             //Колизия картинки.
             PictureController newPictureController = _poolController.PicturePool.CreatePop();
             newPictureController.SetParrent(BodyPanelRectTransform);
@@ -419,7 +419,7 @@ namespace Pics.Controllers.Game {
                 _firstStartTutorial = false;
                 // A positive count means hint letters had been opened before the player left. The
                 // level is then marked as hinted and the extra letters are hidden.
-                int charsCountOpen = _prefs.GetCharUseOrHandlerOpen(_currentPack.Id);
+                int charsCountOpen = _prefs.GetCharsCountOpen(_currentPack.Id);
                 _chars.SetCharsCountOpen(charsCountOpen);
                 if (charsCountOpen>0) {
                     _useAHint = true;
@@ -548,11 +548,11 @@ namespace Pics.Controllers.Game {
             _tutorial = CreateTutorial();
             _tutorial.LengthMove = 60f;
             _tutorial.RectTransformTutorial.pivot = new Vector2(0.5f, 1f);
-            List<Vector3> containerVectorForBottonTutorial = new List<Vector3>() { Vector3.zero,
+            List<Vector3> tapOffsets = new List<Vector3>() { Vector3.zero,
                 new Vector3(300,-500,0),
                 new Vector3(-300,-500,0)
             };
-            _tutorial.SetPosition(_pictureController.JacketRectTransform.localPosition + containerVectorForBottonTutorial[_countClick]);
+            _tutorial.SetPosition(_pictureController.JacketRectTransform.localPosition + tapOffsets[_countClick]);
             _tutorial.SetParentWave(transform);
             _tutorial.SetCountWave(5);
             _tutorial.WaveActivity = true;
@@ -599,7 +599,7 @@ namespace Pics.Controllers.Game {
                 _continueButtonSequence.Kill();
             }
             ContinueButtonRectTransform.transform.DOKill();
-            ContinueButtonRectTransform.transform.localScale = new Vector3(0, 0, 0);
+            ContinueButtonRectTransform.transform.localScale = Vector3.zero;
             _useAHint = false;
             if(finish!=null) {
                 finish();
@@ -645,7 +645,7 @@ namespace Pics.Controllers.Game {
             // after a win Succes has already cleared them.
             if (ActivityGame) {
                 _prefs.SetCircleVector4List(_currentPack.Id,_pictureController.HiddenPicture.CirclesAndCurrentCountToString());
-                _prefs.SetCharUseOrHandlerOpen(_currentPack.Id, _answer.NumberPositionBlockChar());
+                _prefs.SetCharsCountOpen(_currentPack.Id, _answer.NumberPositionBlockChar());
             }
             if(_timerActivityGame!=null) {
                 StopCoroutine(_timerActivityGame);
@@ -656,7 +656,7 @@ namespace Pics.Controllers.Game {
             _prefs.SetSecondGame(_currentPack.Id, _secondGame);
             _pictureController.HiddenPicture.Block = true;
             ProccesingContinue(null);
-            _gameLocale = false;
+            _repeatedPassage = false;
             ActivityGame = false;
             _effectActivity = false;
             if(_tutorial!=null) {
@@ -666,8 +666,8 @@ namespace Pics.Controllers.Game {
                 _tutorialHint.Destroy();
             }
             Sequence.InPressed();
-            CharsAnimationDoScale.SetScale(new Vector3(0, 0, 0));
-            AnswerAnimationDoScaleController.SetScale(new Vector3(0, 0, 0));
+            CharsAnimationDoScale.SetScale(Vector3.zero);
+            AnswerAnimationDoScaleController.SetScale(Vector3.zero);
             _screensControllers.ChangeState(ScreensControllers.Screens.Main);
             _mainController.ReturnGame();
             if(_tutorialPack) {
@@ -745,7 +745,7 @@ namespace Pics.Controllers.Game {
                 if (_tutorialHint != null) {
                     _tutorialHint.Destroy();
                 }
-                CharsAnimationDoScale.StartAnimation(new Vector3(0, 0, 0), () => {
+                CharsAnimationDoScale.StartAnimation(Vector3.zero, () => {
                     ContinueButtonRectTransform.gameObject.SetActive(true);
                     ContinueButtonRectTransform.transform.DOKill();
                     // Grows the continue button, then pulses it forever between the two scales.
@@ -758,12 +758,12 @@ namespace Pics.Controllers.Game {
                 
                 }, false);
                 AnswerAnimationDoScaleController.StartAnimation(new Vector3(1.1F, 1.1f, 1.1F), () => {
-                    AnswerAnimationDoScaleController.StartAnimation(new Vector3(1, 1, 1), null, false);
+                    AnswerAnimationDoScaleController.StartAnimation(Vector3.one, null, false);
                 }, false);
                 _answer.DoAllColor();
                 _pictureController.HiddenPicture.DoFadeToOne(DurationOpenCard);
                 // Coins are paid only on the first pass and not on a repeat pass.
-                if (!_gameLocale) {
+                if (!_repeatedPassage) {
                     _pictureController.ShowAnimationMoney(MoneyAmountRectTransform.position,
                         () => {
                             int star = _setting.StarToMoney;
@@ -792,7 +792,7 @@ namespace Pics.Controllers.Game {
                 _analytics.TrackLevelProgress(false ,_currentPack.Id, _currentLevel.NumberLevel);
                 //Чистит лист, так-же работает класс Help.
                 _prefs.SetCircleVector4List(_currentPack.Id,string.Empty);
-                if(_gameLocale) {
+                if(_repeatedPassage) {
                     // Only the first pass sends the score to the server; a repeat pass moves its
                     // own counter.
                     _prefs.SetCurrentLevelPackRepeatedPassage(_currentPack.Id, _currentLevel.NumberLevel + 1);
@@ -806,7 +806,7 @@ namespace Pics.Controllers.Game {
                     }, _currentPack.Id, _currentLevel.NumberLevel+1));
                 }
                 // -1 marks that no hint letters are pending for the next level.
-                _prefs.SetCharUseOrHandlerOpen(_currentPack.Id, -1);
+                _prefs.SetCharsCountOpen(_currentPack.Id, -1);
                 _friendsUsingAppController.ReportScore();
                 // _useAHint is set by any hint, by the auto-fill of a skip and by a restored hint
                 // count, so the achievement needs a level with none of them.
@@ -911,7 +911,7 @@ namespace Pics.Controllers.Game {
         /// <summary>
         /// Вызывается при нажатие на кнопку пропуск.
         /// </summary>
-        public void SkipOnClick(bool flag=false) {
+        public void SkipOnClick(bool paid=false) {
             //Kill Timer To Hint (если есть, например закрыли диалог с подсказкой).
             if (_timerHintTween != null) {
                 _timerHintTween.Kill();
@@ -921,7 +921,7 @@ namespace Pics.Controllers.Game {
             }
             // true comes from the hint dialog, which has already taken the payment, so the skip
             // runs at once without the buy dialog.
-            if(flag) {
+            if(paid) {
                 StartCoroutine(Skip());
             }
             else {

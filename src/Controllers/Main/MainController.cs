@@ -257,7 +257,7 @@ namespace Pics.Controllers.Main
 			ProcessingPromo();
 
 			var date = DateTime.Now;
-			var starDate = _prefs.CurrentDateTimeStarPromo;
+			var starDate = _prefs.CurrentDateTimeStartPromo;
 			// Example: a start of 10:00 with TimePromo = 24 shows the promo until 10:00 the next
 			// day, exclusive.
 			var finishDate = starDate.AddHours(_settingConfig.TimePromo);
@@ -307,7 +307,7 @@ namespace Pics.Controllers.Main
 					// The next window starts after TimePromo + TimeNotPromo hours. For example, 24
 					// + 48 gives a new promo every 72 hours.
 					_prefs.NextDateTimeStartPromo = date.AddHours(_settingConfig.TimePromo + _settingConfig.TimeNotPromo);
-					_prefs.CurrentDateTimeStarPromo = date;
+					_prefs.CurrentDateTimeStartPromo = date;
 
 					// The offer position moves up one step after a promo that led to a coin
 					// purchase, and down one step otherwise. It stays within [0, CountBuyShare -

@@ -150,7 +150,7 @@ namespace Pics.Controllers.Main
         /// <summary>
         /// Строка авторизирован ли пользователья
         /// </summary>
-        private string _isAuthorized = "_isAutorized";
+        private string _notAuthorized = "_isAutorized";
 
         /// <summary>
         /// Код сессии
@@ -185,7 +185,7 @@ namespace Pics.Controllers.Main
         /// <summary>
         /// Date and time of the next promo
         /// </summary>
-        private readonly string _nextDateTimeStarPromo = "_nextDateTimeStarPromo";
+        private readonly string _nextDateTimeStartPromo = "_nextDateTimeStarPromo";
 
         /// <summary>
         /// Имя перехода
@@ -195,7 +195,7 @@ namespace Pics.Controllers.Main
         /// <summary>
         /// Текущий день и время когда запустили кампанию
         /// </summary>
-        private readonly string _currentDateTimeStarPromo = "_currentDateTimeStarPromo";
+        private readonly string _currentDateTimeStartPromo = "_currentDateTimeStarPromo";
 
         /// <summary>
         /// Запустили акцию или нет на текущий день
@@ -220,7 +220,7 @@ namespace Pics.Controllers.Main
         /// <summary>
         /// Первоначальный язык на котором была поставлена игра
         /// </summary>
-        private readonly string _mainLanguageEqualsCurrentLanguage = "_mainLanguageEqualsCL";
+        private readonly string _mainLanguage = "_mainLanguageEqualsCL";
 
         /// <summary>
         /// Язык пакета и текущая позиция пакета
@@ -456,19 +456,19 @@ namespace Pics.Controllers.Main
 
         private void SetPositionVideo(int[] minutes)
         {
-            int countMinutes = CurrentPositionVideo;
+            int position = CurrentPositionVideo;
             // With an array of length 3, positions go 0→1→2→0. An empty array gives -1 > 0, which
             // is false, so the position stays 0.
-            if (minutes.Length - 1 > countMinutes)
+            if (minutes.Length - 1 > position)
             {
-                ++countMinutes;
+                ++position;
             }
             else
             {
-                countMinutes = 0;
+                position = 0;
             }
 
-            CurrentPositionVideo = countMinutes;
+            CurrentPositionVideo = position;
         }
         /// <summary>
         /// <see cref="JoinVkGame"/>
@@ -541,9 +541,9 @@ namespace Pics.Controllers.Main
         /// </summary>
         public bool IsAuthorized
         {
-            // SessionCode falls back to the _isAuthorized string itself when nothing is stored.
+            // SessionCode falls back to the _notAuthorized string itself when nothing is stored.
             // The user counts as authorized whenever any other value has been stored.
-            get { return !SessionCode.Equals(_isAuthorized); } 
+            get { return !SessionCode.Equals(_notAuthorized); } 
         }
 
         /// <summary>
@@ -551,7 +551,7 @@ namespace Pics.Controllers.Main
         /// </summary>
         public string SessionCode
         {
-            get { return PlayerPrefs.GetString(_sessionCode, _isAuthorized); }
+            get { return PlayerPrefs.GetString(_sessionCode, _notAuthorized); }
             set { PlayerPrefs.SetString(_sessionCode, value); }
         }
 
@@ -670,8 +670,8 @@ namespace Pics.Controllers.Main
         {
             // When nothing is stored, the default is the current time, computed on each read. The
             // next promo therefore counts as due right away until a date is saved.
-            get { return DateTime.Parse(PlayerPrefs.GetString(_nextDateTimeStarPromo, DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture); }
-            set { PlayerPrefs.SetString(_nextDateTimeStarPromo, value.ToString(CultureInfo.InvariantCulture)); }
+            get { return DateTime.Parse(PlayerPrefs.GetString(_nextDateTimeStartPromo, DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture); }
+            set { PlayerPrefs.SetString(_nextDateTimeStartPromo, value.ToString(CultureInfo.InvariantCulture)); }
         }
         /// <summary>
         /// Имя последнего кросса
@@ -686,11 +686,11 @@ namespace Pics.Controllers.Main
         /// <summary>
         /// Текущий день и время когда запустили кампанию
         /// </summary>
-        public DateTime CurrentDateTimeStarPromo
+        public DateTime CurrentDateTimeStartPromo
         {
             // An unset start parses from the default date string.
-            get { return DateTime.Parse(PlayerPrefs.GetString(_currentDateTimeStarPromo, _defaultDateTime), CultureInfo.InvariantCulture); }
-            set { PlayerPrefs.SetString(_currentDateTimeStarPromo, value.ToString(CultureInfo.InvariantCulture)); }
+            get { return DateTime.Parse(PlayerPrefs.GetString(_currentDateTimeStartPromo, _defaultDateTime), CultureInfo.InvariantCulture); }
+            set { PlayerPrefs.SetString(_currentDateTimeStartPromo, value.ToString(CultureInfo.InvariantCulture)); }
         }
 
         /// <summary>
@@ -750,7 +750,7 @@ namespace Pics.Controllers.Main
                 // True only when the current language equals the language saved on first automatic
                 // resolution. If a language was assigned before CurrentLanguage was ever read, no
                 // main language is stored and this stays false.
-                return PlayerPrefs.GetString(_mainLanguageEqualsCurrentLanguage, string.Empty).Equals(CurrentLanguage);
+                return PlayerPrefs.GetString(_mainLanguage, string.Empty).Equals(CurrentLanguage);
             }
         }
 
@@ -759,7 +759,7 @@ namespace Pics.Controllers.Main
         /// </summary>
         private void SetMainLanguage(string language)
         {
-            PlayerPrefs.SetString(_mainLanguageEqualsCurrentLanguage, language);
+            PlayerPrefs.SetString(_mainLanguage, language);
         }
 
         /// <summary>
@@ -897,21 +897,20 @@ namespace Pics.Controllers.Main
         {
             get
             {
-                string value = PlayerPrefs.GetString(_cacheImage);
                 // This behaves the same as FriendsId: an unset value gives a list with one empty
                 // element, and a ';' inside a name splits it into several entries.
-                return new List<string>(value.Split(new[] { ';' }));
+                return new List<string>(PlayerPrefs.GetString(_cacheImage).Split(new[] { ';' }));
             }
             set
             {
                 StringBuilder image = new StringBuilder();
-                foreach (var idPack in value)
+                foreach (var fileName in value)
                 {
                     if (image.Length > 0)
                     {
                         image.Append(';');
                     }
-                    image.Append(idPack);
+                    image.Append(fileName);
                 }
 
                 PlayerPrefs.SetString(_cacheImage, image.ToString());
@@ -929,8 +928,7 @@ namespace Pics.Controllers.Main
                 // Reading this has a side effect: it returns true only on the first read ever. It
                 // then stores 0, so every later read, including a second check in the same
                 // session, returns false.
-                var result = PlayerPrefs.GetInt(_firstOneApplication, 1);
-                if (result == 0)
+                if (PlayerPrefs.GetInt(_firstOneApplication, 1) == 0)
                 {
                     return false;
                 }
@@ -1062,10 +1060,10 @@ namespace Pics.Controllers.Main
         /// Задать массив цифр которые были закрыты
         /// </summary>
         /// <param name="idPack"></param>
-        /// <param name="charsCountNumber"></param>
-        public void SetCharUseOrHandlerOpen(string idPack, int charsCountNumber)
+        /// <param name="charsCountOpen"></param>
+        public void SetCharsCountOpen(string idPack, int charsCountOpen)
         {
-            PlayerPrefs.SetInt(idPack + _numbersCharUseOrHandler + CurrentLanguage, charsCountNumber);
+            PlayerPrefs.SetInt(idPack + _numbersCharUseOrHandler + CurrentLanguage, charsCountOpen);
         }
 
         /// <summary>
@@ -1073,7 +1071,7 @@ namespace Pics.Controllers.Main
         /// </summary>
         /// <param name="idPack"></param>
         /// <returns></returns>
-        public int GetCharUseOrHandlerOpen(string idPack)
+        public int GetCharsCountOpen(string idPack)
         {
             // -1 means nothing has been saved for this pack and language yet. Saved values are
             // returned unchanged.

@@ -118,7 +118,7 @@ namespace Pics.Controllers.Dialog.BuyMoney
                         MainController.Instance.ProcessingPromo();
 
                         DateTime newDate = DateTime.Now;
-                        DateTime startTimePromo = _prefs.CurrentDateTimeStarPromo;
+                        DateTime startTimePromo = _prefs.CurrentDateTimeStartPromo;
                         DateTime endTimePromo = startTimePromo.AddHours(_setting.TimePromo);
 
                         // The promo is live only from its start until TimePromo hours later.
