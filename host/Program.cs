@@ -130,11 +130,11 @@ namespace Pics.Host
         }
 
         /// <summary>Why no touch of the player reaches the method on that component, or null when one does.</summary>
-        private static string Refusal(Component component, MethodInfo method, int values)
+        private static string Refusal(Component component, MethodInfo method, int valueCount)
         {
             var button = component.GetComponent<Button>();
             var dialogs = DialogController.Instance.Stack;
-            if (values > 1 || method.GetParameters().Count(p => !p.HasDefaultValue) > 1)
+            if (valueCount > 1 || method.GetParameters().Count(p => !p.HasDefaultValue) > 1)
                 return "a button passes at most one value";
             if (button != null && !button.enabled)
                 return "its button is turned off";

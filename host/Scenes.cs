@@ -185,8 +185,8 @@ namespace Pics.Host
                     break;
                 case StepsController steps:
                     // One step a circle: the free taps, then the paid ones (each tap hides the next step).
-                    var taps = scene.Get<Setting>();
-                    steps.Steps = scene.Many<StepController>(steps, taps.CountCardOnClick + taps.MaxCountBuyOnClick, "Step");
+                    var setting = scene.Get<Setting>();
+                    steps.Steps = scene.Many<StepController>(steps, setting.CountCardOnClick + setting.MaxCountBuyOnClick, "Step");
                     break;
                 case LanguageSettingDialogController languages:
                     var keys = new[] {"en", "ru", "de", "fr", "pt", "es", "it"};
@@ -225,7 +225,7 @@ namespace Pics.Host
                     break;
                 case PromoDialog promoDialog:
                     promoDialog.CountMoney = scene.Get<Setting>().MoneyBuyStore.Skip(1).ToArray();
-                    promoDialog.IapControllers = Enumerable.Range(0, 7).Select(i =>
+                    promoDialog.IapButtons = Enumerable.Range(0, 7).Select(i =>
                         Store(scene, promoDialog, "promo_" + (i + 1), promoDialog, null)).ToArray();
                     Labels(scene, promoDialog, "promo_dialog_title");
                     break;

@@ -66,7 +66,7 @@ public class PromoTests : GameTest
         MainController.Instance.ShowPromoDialog();
         Do("wait 1");
         var promo = Top<PromoDialog>();
-        Assert.True(promo.IapControllers[3].gameObject.activeSelf);
+        Assert.True(promo.IapButtons[3].gameObject.activeSelf);
         Assert.Contains("2800", promo.BodyText.text);
         Do("press PromoDialog.Close", "wait 1");
         Assert.Null(Top<Dialog>());

@@ -29,11 +29,11 @@ namespace Pics.Controllers
         {
             _prefs = SettingsPrefs.Instance;
             _countSeconds = _prefs.CountTimeActivityGame;
-            foreach (var address in SecondsAchiev)
+            foreach (var threshold in SecondsAchiev)
             {
-                if (_countSeconds >= address)
+                if (_countSeconds >= threshold)
                 {
-                    EventAchiev(address);
+                    EventAchiev(threshold);
                 }
                 else
                 {
@@ -49,14 +49,14 @@ namespace Pics.Controllers
             DOTween.Sequence().InsertCallback(AddSecond, () =>
             {
                 _countSeconds += AddSecond;
-                foreach (var address in SecondsAchiev)
+                foreach (var threshold in SecondsAchiev)
                 {
-                    if (_countSeconds == address)
+                    if (_countSeconds == threshold)
                     {
-                        EventAchiev(address);
+                        EventAchiev(threshold);
                         break;
                     }
-                    if(address>SecondsAchiev[SecondsAchiev.Length-1])return;
+                    if(threshold>SecondsAchiev[SecondsAchiev.Length-1])return;
                 }
                 
                 StartTime();
@@ -72,24 +72,24 @@ namespace Pics.Controllers
         /// Only the first three thresholds map to achievement IDs; any other threshold reports
         /// nothing.
         /// </summary>
-        private void EventAchiev(int address)
+        private void EventAchiev(int threshold)
         {
-            var temp = string.Empty;
-            if (SecondsAchiev[0] == address)
+            var achievementId = string.Empty;
+            if (SecondsAchiev[0] == threshold)
             {
-                temp = "ACHIEVEMENT_ID_1";
+                achievementId = "ACHIEVEMENT_ID_1";
             }
-            else if (SecondsAchiev[1] == address)
+            else if (SecondsAchiev[1] == threshold)
             {
-                temp = "ACHIEVEMENT_ID_2";
+                achievementId = "ACHIEVEMENT_ID_2";
             }
-            else if (SecondsAchiev[2] == address)
+            else if (SecondsAchiev[2] == threshold)
             {
-                temp = "ACHIEVEMENT_ID_3";
+                achievementId = "ACHIEVEMENT_ID_3";
             }
             else return;
 
-            SetAchiev(temp);
+            SetAchiev(achievementId);
         }
 
         private void OnApplicationPause(bool pauseStatus)

@@ -68,7 +68,7 @@ namespace Pics.Controllers
                 if (!notLoad)
                 {
                     // Text and icon are swapped together, so they always match.
-                    void Function()
+                    void SwapTextAndIcon()
                     {
                         HeaderText.text = _cross.PromoText;
                         Image.sprite = sprite;
@@ -89,19 +89,19 @@ namespace Pics.Controllers
                                     .SetEase(Ease.InQuad))
                                 .AppendCallback(() =>
                                 {
-                                    Function();
+                                    SwapTextAndIcon();
                                 });
                         }
                         else
                         {
-                            Function();
+                            SwapTextAndIcon();
                         }
                     }
                     else
                     {
                         // An inactive banner is enabled and filled at once, with no fade-out.
                         gameObject.SetActive(true);
-                        Function();
+                        SwapTextAndIcon();
                     }
 
                     // The first show snaps to full alpha and scale instead of animating.

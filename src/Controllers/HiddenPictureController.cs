@@ -113,10 +113,10 @@ namespace Pics.Controllers
                 return;
             Action buyDialog = () =>
             {
-                _dialog.ShowBuyMoneyDialog(temp =>
+                _dialog.ShowBuyMoneyDialog(money =>
                 {
-                    _prefs.MoneyAmount += temp;
-                    _analytics.TrackHintsAmountChanges(true, temp, "purchase", "hidden_picture_buy_money");
+                    _prefs.MoneyAmount += money;
+                    _analytics.TrackHintsAmountChanges(true, money, "purchase", "hidden_picture_buy_money");
                     // After a purchase, the same tap is replayed so it now goes through with the
                     // new balance.
                     OnPointerDown(eventData);
@@ -295,32 +295,27 @@ namespace Pics.Controllers
             // An empty string leaves the current state unchanged.
             if (!countAndCircles.Any())
                 return;
-            var str1 = countAndCircles;
-            var chArray1 = new[] {';'};
-            var strArray1 = str1.Split(chArray1);
-            var str2 = strArray1[0];
+            var entries = countAndCircles.Split(new[] {';'});
 
             // The count must be 8 or fewer, and each entry needs three floats, written and parsed
             // in the invariant culture so that a decimal comma cannot split them.
-            CircleMasksCount = int.Parse(str2);
+            CircleMasksCount = int.Parse(entries[0]);
             // Circles past the free count were bought taps, which Clear() reset.
             _buyCountClick = Math.Max(0, CircleMasksCount - _setting.CountCardOnClick);
             Steps.SetCountClickMoment(CircleMasksCount);
-            for (var key = 0; key < CircleMasksCount; ++key)
+            for (var i = 0; i < CircleMasksCount; ++i)
             {
-                var str3 = strArray1[key + 1];
-                var chArray2 = new[] {','};
-                var strArray2 = str3.Split(chArray2);
-                var x = float.Parse(strArray2[0], CultureInfo.InvariantCulture);
-                var y = float.Parse(strArray2[1], CultureInfo.InvariantCulture);
-                var z = float.Parse(strArray2[2], CultureInfo.InvariantCulture);
-                _circleMasks[key] = new Vector4(x, y, z, 0.0f);
+                var coordinates = entries[i + 1].Split(new[] {','});
+                var x = float.Parse(coordinates[0], CultureInfo.InvariantCulture);
+                var y = float.Parse(coordinates[1], CultureInfo.InvariantCulture);
+                var z = float.Parse(coordinates[2], CultureInfo.InvariantCulture);
+                _circleMasks[i] = new Vector4(x, y, z, 0.0f);
             }
 
             UpdateMasks();
         }
 
-        public void DoFadeToOne(float duration)
+        public void DoFadeToZero(float duration)
         {
             _canvasGroup.DOFade(0f, duration);
         }

@@ -104,20 +104,20 @@ namespace Pics.Controllers
         /// </summary>
         private void ClearUnused()
         {
-            var cache = _prefs.CacheImageNameFile;
+            var fileNames = _prefs.CacheImageNameFile;
             string nameRemove = null;
-            foreach (var cach in cache)
-                if (nameRemove == null) nameRemove = cach;
-                else if (_prefs.ReadDateCreateSprite(cach) < _prefs.ReadDateCreateSprite(nameRemove))
-                    nameRemove = cach;
+            foreach (var fileName in fileNames)
+                if (nameRemove == null) nameRemove = fileName;
+                else if (_prefs.ReadDateCreateSprite(fileName) < _prefs.ReadDateCreateSprite(nameRemove))
+                    nameRemove = fileName;
 
             if (nameRemove == null) return;
             try
             {
                 // The prefs list is updated before the file is deleted, so a failed delete leaves
                 // an orphan file rather than a listed file that is missing.
-                cache.Remove(nameRemove);
-                _prefs.CacheImageNameFile = cache;
+                fileNames.Remove(nameRemove);
+                _prefs.CacheImageNameFile = fileNames;
                 Sprite sprite;
                 if (Cache.TryGetValue(nameRemove, out sprite))
                 {
@@ -196,9 +196,8 @@ namespace Pics.Controllers
         {
             var parseArray = path.Split('/');
             var countPath = parseArray.Count();
-            var nameTemp = countPath > 2 ? parseArray[countPath - 2] : string.Empty;
-            var nameSprite = nameTemp + parseArray[countPath - 1];
-            return nameSprite;
+            var folder = countPath > 2 ? parseArray[countPath - 2] : string.Empty;
+            return folder + parseArray[countPath - 1];
         }
 
         private IEnumerator LoadIcon(string id, string url)
@@ -224,9 +223,9 @@ namespace Pics.Controllers
             var sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height),
                 new Vector2(0.5f, 0.5f), 10f);
 
-            var l = _prefs.CacheImageNameFile;
-            l.Add(nameSprite);
-            _prefs.CacheImageNameFile = l;
+            var fileNames = _prefs.CacheImageNameFile;
+            fileNames.Add(nameSprite);
+            _prefs.CacheImageNameFile = fileNames;
             return sprite;
         }
 
@@ -252,24 +251,24 @@ namespace Pics.Controllers
 
         private void Read()
         {
-            var saveDatas = new StringBuilder()
+            var directory = new StringBuilder()
                 .Append(Application.persistentDataPath)
                 .Append(LoadSing.InclinedLine)
                 .Append(LoadSing.LocalCashe)
                 .Append(LoadSing.InclinedLine);
-            var cache = _prefs.CacheImageNameFile;
-            var save = saveDatas.ToString();
-            foreach (var s in cache)
+            var fileNames = _prefs.CacheImageNameFile;
+            var directoryPath = directory.ToString();
+            foreach (var fileName in fileNames)
                 try
                 {
-                    var readAllBytes = File.ReadAllBytes(save + s);
+                    var readAllBytes = File.ReadAllBytes(directoryPath + fileName);
                     // LoadImage resizes the texture to the stored image, so the 256x256 size is
                     // only a placeholder.
                     var texture2D = new Texture2D(256, 256);
                     texture2D.LoadImage(readAllBytes);
                     var sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height),
                         new Vector2(0.5f, 0.5f), 10f);
-                    LoadImageDictionary(s, sprite);
+                    LoadImageDictionary(fileName, sprite);
                 }
                 catch (Exception e)
                 {
@@ -279,7 +278,7 @@ namespace Pics.Controllers
 
         private void Save(string nameSprite, byte[] bytes)
         {
-            var saveDatas = new StringBuilder()
+            var directory = new StringBuilder()
                 .Append(Application.persistentDataPath)
                 .Append(LoadSing.InclinedLine)
                 .Append(LoadSing.LocalCashe)
@@ -287,7 +286,7 @@ namespace Pics.Controllers
 
             try
             {
-                File.WriteAllBytes(saveDatas.ToString() + nameSprite, bytes);
+                File.WriteAllBytes(directory.ToString() + nameSprite, bytes);
             }
             catch (Exception e)
             {

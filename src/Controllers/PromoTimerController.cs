@@ -1,3 +1,4 @@
+using Pics.Controllers.Dialog.BuyMoney;
 using TMPro;
 using UnityEngine;
 
@@ -16,10 +17,11 @@ namespace Pics.Controllers
         public static string UpdateTextStatic(TextMeshProUGUI text, int seconds, bool fitWidth = false,
             float widthHours = 190f, float widthMinutes = 130f)
         {
-            var hours = seconds >= 3600 || !fitWidth;
+            var hours = seconds >= BuyMoneyController.SecondHour || !fitWidth;
             var value = hours
-                ? string.Format(PromoController.Format(), seconds / 3600, seconds % 3600 / 60, seconds % 60)
-                : string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
+                ? string.Format(PromoController.Format(), seconds / BuyMoneyController.SecondHour,
+                    seconds % BuyMoneyController.SecondHour / BuyMoneyController.SecondMinutes, seconds % BuyMoneyController.SecondMinutes)
+                : string.Format("{0:00}:{1:00}", seconds / BuyMoneyController.SecondMinutes, seconds % BuyMoneyController.SecondMinutes);
             if (text != null)
             {
                 text.text = value;

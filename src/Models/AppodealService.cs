@@ -12,7 +12,7 @@ namespace Pics.Models
     public class AppodealService : UnitySingleton<AppodealService>
     {
         private const string AppKey = "YOUR_APPODEAL_APP_KEY";
-        private bool _banner;
+        private bool _bannerShown;
 
         private static bool Activity => SettingsPrefs.Instance.ActivityAppodeal;
 
@@ -23,15 +23,15 @@ namespace Pics.Models
 
         public void ShowBanner()
         {
-            if (Activity && !_banner)
-                _banner = Appodeal.Show(Appodeal.Banner);
+            if (Activity && !_bannerShown)
+                _bannerShown = Appodeal.Show(Appodeal.Banner);
         }
 
         public void HideBanner()
         {
-            if (_banner)
+            if (_bannerShown)
                 Appodeal.Hide(Appodeal.Banner);
-            _banner = false;
+            _bannerShown = false;
         }
 
         public void ShowInterstitial()
@@ -40,7 +40,7 @@ namespace Pics.Models
                 Appodeal.Show(Appodeal.Interstitial);
         }
 
-        public bool UpLoadedRewardedVideo()
+        public bool IsRewardedVideoLoaded()
         {
             return Appodeal.IsLoaded(Appodeal.RewardedVideo);
         }

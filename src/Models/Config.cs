@@ -39,7 +39,7 @@ namespace Pics.Models
         public readonly List<Pack> Packs = new List<Pack>();
 
         public string ConfigToString { get; private set; }
-        private readonly string _configString = "config";
+        private readonly string _configFileName = "config";
         public string TutorialConfigToString { get; private set; }
         public readonly string TutorialConfigPath = "configTutorial";
 
@@ -92,8 +92,8 @@ namespace Pics.Models
             try
             {
                 // A tutorial parse failure is swallowed and TutorialPack keeps its previous value.
-                var loadPackJsonTeor = new LoadPackJson(TutorialConfigToString);
-                TutorialPack = loadPackJsonTeor.LoadPacksJson()[0];
+                var tutorialPackJson = new LoadPackJson(TutorialConfigToString);
+                TutorialPack = tutorialPackJson.LoadPacksJson()[0];
             }
             catch (Exception)
             {
@@ -114,7 +114,7 @@ namespace Pics.Models
 
         private void ReadFile()
         {
-            ConfigToString = File.ReadAllText(Application.persistentDataPath + LoadSing.InclinedLine + _configString + LoadSing.PointJson);
+            ConfigToString = File.ReadAllText(Application.persistentDataPath + LoadSing.InclinedLine + _configFileName + LoadSing.PointJson);
             TutorialConfigToString = File.ReadAllText(Application.persistentDataPath + LoadSing.InclinedLine + TutorialConfigPath + LoadSing.PointJson);
         }
 
@@ -124,7 +124,7 @@ namespace Pics.Models
             {
                 return;
             }
-            File.WriteAllText(Application.persistentDataPath + LoadSing.InclinedLine + _configString + LoadSing.PointJson, configToString);
+            File.WriteAllText(Application.persistentDataPath + LoadSing.InclinedLine + _configFileName + LoadSing.PointJson, configToString);
         }
 
         public void UpdateConfig(Config config)
@@ -192,13 +192,13 @@ namespace Pics.Models
         public void ClearAndLoad(Action saveGame = null)
         {
             var packageController = UnitySingleton<PackagesController>.Instance;
-            var offLoad = new List<string>();
+            var loadedPurchasedIds = new List<string>();
 
             foreach (var pack in Packs)
             {
                 if (pack.Purchased && !pack.NotLoad)
                 {
-                    offLoad.Add(pack.Id);
+                    loadedPurchasedIds.Add(pack.Id);
                 }
 
                 pack.Clear();
@@ -218,7 +218,7 @@ namespace Pics.Models
                 {
                     continue;
                 }
-                var findId = offLoad.Find(id => id.Equals(pack.Id));
+                var findId = loadedPurchasedIds.Find(id => id.Equals(pack.Id));
                 if (findId != null)
                 {
                     continue;

@@ -16,7 +16,7 @@ namespace Pics.Models
         private static readonly char Delimiter = ';';
         private static readonly char DelimiterComma = ',';
         private static readonly char DelimiterDash = '-';
-        private static readonly char DelimiterCharp = '#';
+        private static readonly char DelimiterSharp = '#';
         private static readonly char DelimiterDollar = '$';
 
         private static readonly string MoneyCountParameter = "m";
@@ -44,19 +44,19 @@ namespace Pics.Models
                     // Each pack entry is "id$lang-level#lang-level...". The last language gets no
                     // trailing '#', so splitting on '#' yields exactly one part per language.
                     packBuilder.Append(pack.Id).Append(DelimiterDollar);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Russian, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.English, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Portuguese, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.German, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Spanish, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.Italian, true);
-                    AddStringBuilder(packBuilder, prefs, pack.Id, SettingsPrefs.French);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.Russian, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.English, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.Portuguese, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.German, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.Spanish, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.Italian, true);
+                    AppendLanguageLevel(packBuilder, prefs, pack.Id, SettingsPrefs.French);
                 }
             }
 
             _parameters[PurchasedPack] = packBuilder.ToString();
 
-            // This must run after the pack loop, because AddStringBuilder accumulates _version
+            // This must run after the pack loop, because AppendLanguageLevel accumulates _version
             // while the pack string is built.
             _parameters[GameVersion] = _version.ToString();
         }
@@ -73,7 +73,7 @@ namespace Pics.Models
 
         public int Version { get { return _version; } }
 
-        private void AddStringBuilder(StringBuilder builder, SettingsPrefs prefs, string packId, string language, bool delimiter = false)
+        private void AppendLanguageLevel(StringBuilder builder, SettingsPrefs prefs, string packId, string language, bool appendDelimiter = false)
         {
             int value = prefs.GetCurrentLevelPack(packId, language);
             // A stored level of -1 is counted as ProgressController.MaxCountLevel, and every other
@@ -82,9 +82,9 @@ namespace Pics.Models
             // a remote copy.
             _version += value == -1 ? ProgressController.MaxCountLevel : value;
             builder.Append(language).Append(DelimiterDash).Append(value);
-            if (delimiter)
+            if (appendDelimiter)
             {
-                builder.Append(DelimiterCharp);
+                builder.Append(DelimiterSharp);
             }
         }
 
@@ -96,18 +96,18 @@ namespace Pics.Models
                 {
                     return;
                 }
-                string[] datalms = data.Trim().Split(Delimiter);
+                string[] tokens = data.Trim().Split(Delimiter);
                 // Keys and values alternate, so an odd token count cannot be paired. Such input is
                 // ignored and leaves the parameters empty, and _version at 0.
-                if (datalms.Length % 2 != 0)
+                if (tokens.Length % 2 != 0)
                 {
                     return;
                 }
 
-                for (int i = 0; i < datalms.Length; i += 2)
+                for (int i = 0; i < tokens.Length; i += 2)
                 {
-                    var parametr = datalms[i].Trim();
-                    var value = datalms[i + 1].Trim();
+                    var parametr = tokens[i].Trim();
+                    var value = tokens[i + 1].Trim();
                     _parameters[parametr] = value;
                 }
                 // This throws when the "v" key is missing or is not a number. The catch then marks
@@ -127,7 +127,7 @@ namespace Pics.Models
         {
             if (_parameters.ContainsKey(MoneyCountParameter))
             {
-                SettingsPrefs.Instance.SetMoneyNotSaveDate(int.Parse(_parameters[MoneyCountParameter]));
+                SettingsPrefs.Instance.SetMoneyNotSaveData(int.Parse(_parameters[MoneyCountParameter]));
             }
             if (_parameters.ContainsKey(AdsParameter))
             {
@@ -137,13 +137,13 @@ namespace Pics.Models
             {
                 // An empty pack string gives no entries. An entry without '$' or a language without
                 // '-' throws at packData[1] or languageData[1].
-                string[] packMsd = _parameters[PurchasedPack].Split(new[] {DelimiterComma}, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string packs in packMsd)
+                string[] packEntries = _parameters[PurchasedPack].Split(new[] {DelimiterComma}, StringSplitOptions.RemoveEmptyEntries);
+                foreach (string packEntry in packEntries)
                 {
-                    string[] packData = packs.Split(DelimiterDollar);
+                    string[] packData = packEntry.Split(DelimiterDollar);
                     string packId = packData[0];
-                    string[] languagesMsd = packData[1].Split(DelimiterCharp);
-                    foreach (string language in languagesMsd)
+                    string[] languageEntries = packData[1].Split(DelimiterSharp);
+                    foreach (string language in languageEntries)
                     {
                         string[] languageData = language.Split(DelimiterDash);
                         string key = languageData[0];

@@ -134,7 +134,7 @@ namespace Pics.Controllers.Character
             _jacketImage.DOKill();
             // The letter is tinted ItemColor9 in every state except AnserNotLitter, which switches
             // it to ItemColor10 before it is applied below.
-            Color itemColor9 = ColorsPaletteController.Instance.GetColor(ColorsPaletteController.Colors.ItemColor9);
+            Color letterColor = ColorsPaletteController.Instance.GetColor(ColorsPaletteController.Colors.ItemColor9);
             switch (stateCharacter)
             {
                 case StateCharacter.AnswerEmpty:
@@ -157,7 +157,7 @@ namespace Pics.Controllers.Character
                 case StateCharacter.AnserNotLitter:
                     _jacketImage.color = _colorsPaletteController.GetColor(BackgroundColor);
                     _characterBackgroundImage.color = _colorsPaletteController.GetColor(BackgroundColor);
-                    itemColor9 = ColorsPaletteController.Instance.GetColor(ColorsPaletteController.Colors.ItemColor10);
+                    letterColor = ColorsPaletteController.Instance.GetColor(ColorsPaletteController.Colors.ItemColor10);
                     _characterController.DoScale(Vector3.one);
                     break;
                 case StateCharacter.Back:
@@ -170,7 +170,7 @@ namespace Pics.Controllers.Character
                     _jacketImage.color = _colorsPaletteController.GetColor(BackgroundColor);
                     break;
             }
-            _characterController.SetColor(itemColor9);
+            _characterController.SetColor(letterColor);
         }
 
         /// <summary>
@@ -201,9 +201,9 @@ namespace Pics.Controllers.Character
             }
         }
 
-        public void SetCharacter(char charTemp)
+        public void SetCharacter(char letter)
         {
-            _characterController.SetCharacter(charTemp);
+            _characterController.SetCharacter(letter);
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Pics.Controllers.Dialog
     public class PromoDialog : Dialog
     {
         public int[] CountMoney;
-        public IAPButton[] IapControllers;
+        public IAPButton[] IapButtons;
         public TextMeshProUGUI BodyText;
         public TextMeshProUGUI TimeText;
         public AnimationDoScale Animation;
@@ -43,7 +43,7 @@ namespace Pics.Controllers.Dialog
             _tick.AddTimer(UpdateTick);
 
             _currentPosition = SettingsPrefs.Instance.CurrentPositionBuy;
-            IAPButton currentIapButton = IapControllers[_currentPosition];
+            IAPButton currentIapButton = IapButtons[_currentPosition];
             currentIapButton.Initialized();
             currentIapButton.gameObject.SetActive(true);
 

@@ -37,7 +37,7 @@ namespace Pics.Controllers.Dialog
         /// Height of one VK row; content height grows or shrinks by this for each row shown or
         /// hidden.
         /// </summary>
-        private const float ConstHeight = 200f;
+        private const float VkRowHeight = 200f;
         
         /// <summary>
         /// VK join buttons use their own interrupter so a pending join does not block the other
@@ -69,7 +69,7 @@ namespace Pics.Controllers.Dialog
         {
             if (_platform.SocialPlatform == SocialPlatform.Vk)
             {
-                Vector2 anchoredPosition = RectTransformContent.offsetMax;
+                Vector2 offsetMax = RectTransformContent.offsetMax;
                 
                 float addHeight = 0;
 
@@ -80,14 +80,14 @@ namespace Pics.Controllers.Dialog
                     if (prefs.JoinVkGame)
                     {
                         VkGame.gameObject.SetActive(true);
-                        addHeight += ConstHeight;
+                        addHeight += VkRowHeight;
                     }
                     
 
                     if (prefs.JoinVkGroup)
                     {
                         VkGroup.gameObject.SetActive(true);
-                        addHeight += ConstHeight;
+                        addHeight += VkRowHeight;
                     }
                     else
                     {
@@ -103,22 +103,22 @@ namespace Pics.Controllers.Dialog
                     if (VkGame.gameObject.activeInHierarchy)
                     {
                         VkGame.gameObject.SetActive(false);
-                        addHeight -= ConstHeight;
+                        addHeight -= VkRowHeight;
                     }
 
                     if (VkGroup.gameObject.activeInHierarchy) 
                     {
                         VkGroup.gameObject.SetActive(false);
-                        addHeight -= ConstHeight;
+                        addHeight -= VkRowHeight;
                     }
                     
                 }
                     
                 // Changing offsetMax moves the rect, so its local position is saved and restored
                 // to keep the scroll in place.
-                Vector3 temp = RectTransformContent.localPosition;
-                RectTransformContent.offsetMax = new Vector2(anchoredPosition.x, anchoredPosition.y + addHeight);
-                RectTransformContent.localPosition = temp;
+                Vector3 localPosition = RectTransformContent.localPosition;
+                RectTransformContent.offsetMax = new Vector2(offsetMax.x, offsetMax.y + addHeight);
+                RectTransformContent.localPosition = localPosition;
             }
         }
 
@@ -218,9 +218,9 @@ namespace Pics.Controllers.Dialog
                        VkGroup.gameObject.SetActive(false);
                        // Removing the group row raises the game row into its slot and shrinks the
                        // content by one row.
-                       VkGame.localPosition = new Vector3(VkGame.localPosition.x, VkGame.localPosition.y + ConstHeight, VkGame.localPosition.z);
-                       Vector2 anchoredPosition = RectTransformContent.offsetMax;
-                       RectTransformContent.offsetMax = new Vector2(anchoredPosition.x, anchoredPosition.y - ConstHeight);
+                       VkGame.localPosition = new Vector3(VkGame.localPosition.x, VkGame.localPosition.y + VkRowHeight, VkGame.localPosition.z);
+                       Vector2 offsetMax = RectTransformContent.offsetMax;
+                       RectTransformContent.offsetMax = new Vector2(offsetMax.x, offsetMax.y - VkRowHeight);
                        // The interrupter is released only when the join callback runs, so if it
                        // never runs both VK buttons stay blocked.
                        _joinVkSequenceInterrupter.NotPressed();
@@ -237,8 +237,8 @@ namespace Pics.Controllers.Dialog
                     _joinVk?.Invoke(false,()=>
                     {
                         VkGame.gameObject.SetActive(false);
-                        Vector2 anchoredPosition = RectTransformContent.offsetMax;
-                        RectTransformContent.offsetMax = new Vector2(anchoredPosition.x, anchoredPosition.y - ConstHeight);
+                        Vector2 offsetMax = RectTransformContent.offsetMax;
+                        RectTransformContent.offsetMax = new Vector2(offsetMax.x, offsetMax.y - VkRowHeight);
                         _joinVkSequenceInterrupter.NotPressed();
                     });
                 }

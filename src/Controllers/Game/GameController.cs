@@ -436,7 +436,7 @@ namespace Pics.Controllers.Game {
                     if(!VideoButton.gameObject.activeInHierarchy) {
                         VideoButton.gameObject.SetActive(true);
                     }
-                    if (_appodealService.UpLoadedRewardedVideo()) {
+                    if (_appodealService.IsRewardedVideoLoaded()) {
                         VideoAnimationDoFade.Show(1);
                         VideoButton.enabled = true;
                         VideoIconAnimation.StartAnimation(7);
@@ -761,7 +761,7 @@ namespace Pics.Controllers.Game {
                     AnswerAnimationDoScaleController.StartAnimation(Vector3.one, null, false);
                 }, false);
                 _answer.DoAllColor();
-                _pictureController.HiddenPicture.DoFadeToOne(DurationOpenCard);
+                _pictureController.HiddenPicture.DoFadeToZero(DurationOpenCard);
                 // Coins are paid only on the first pass and not on a repeat pass.
                 if (!_repeatedPassage) {
                     _pictureController.ShowAnimationMoney(MoneyAmountRectTransform.position,

@@ -92,11 +92,11 @@ namespace Pics.Controllers.Game
                 {
                     // Yields 0..4 in steps of 0.01; subtracting 2 later centres the offset, e.g.
                     // 350 gives 3.5 and an offset of 1.5.
-                    var f1 = random.Next(0, 400 + 1) / 100f;
+                    var offsetX = random.Next(0, 400 + 1) / 100f;
                     var star = _poolController.MoneyPool.CreatePop();
                     star.transform.SetParent(LastPanelRectTransform, false);
-                    var f2 = random.Next(0, 400 + 1) / 100f;
-                    star.SetUp(transform.position + new Vector3(f1 - 2, f2 - 2, 0), finishPosition, finish);
+                    var offsetY = random.Next(0, 400 + 1) / 100f;
+                    star.SetUp(transform.position + new Vector3(offsetX - 2, offsetY - 2, 0), finishPosition, finish);
                     star.StartAnimation();
                 });
         }

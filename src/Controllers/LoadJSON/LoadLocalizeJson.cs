@@ -20,7 +20,7 @@ namespace Pics.Controllers.LoadJSON
         public Dictionary<string, string> ReturnDictionaryLocalize(string key)
         {
             // Always returns all seven language keys for the given text key.
-            Dictionary<string, string> dictionary = new Dictionary<string, string>()
+            return new Dictionary<string, string>()
             {
                 { En, JsonNode[key][En].Value },
                 { Ru, JsonNode[key][Ru].Value },
@@ -30,7 +30,6 @@ namespace Pics.Controllers.LoadJSON
                 { Es, JsonNode[key][Es].Value },
                 { It, JsonNode[key][It].Value }
             };
-            return dictionary;
         }
 
         /// <summary>

@@ -77,10 +77,9 @@ namespace Pics.Controllers.LoadJSON
             // bool.Parse throws unless "owned" holds the text true or false, so a missing field
             // aborts the whole list.
             var owned = bool.Parse(json[i][Owned].Value);
-            var pack = new Pack(id, version, urlZip, urlIcon, urlPromo, price, oldPrice, type, title, description,
+            return new Pack(id, version, urlZip, urlIcon, urlPromo, price, oldPrice, type, title, description,
                 owned,
                 hidden);
-            return pack;
         }
 
         public List<Pack> LoadPacksJson()

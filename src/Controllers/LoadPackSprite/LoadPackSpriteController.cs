@@ -18,10 +18,10 @@ namespace Pics.Controllers.LoadPackSprite
         public void LoadPackZip(string idPack, string path, ProgressLoadPackController loadPackController,
             Action start = null)
         {
-            var firstSymbol = path.Split('/');
+            var pathParts = path.Split('/');
             // A path starting with "file" counts as already local and reports success with nothing
             // downloaded.
-            if (firstSymbol[0].Equals("file"))
+            if (pathParts[0].Equals("file"))
             {
                 loadPackController.LoadSucces();
             }
@@ -31,7 +31,7 @@ namespace Pics.Controllers.LoadPackSprite
                 if (start != null) start();
                 var caroutine = StartCoroutine(LoadPack(idPack, path, loadPackController));
                 // Lets the progress dialog cancel the download.
-                loadPackController.SetCaroutine(() =>
+                loadPackController.SetStopCoroutine(() =>
                 {
                     if (caroutine != null) StopCoroutine(caroutine);
                 });
@@ -61,7 +61,7 @@ namespace Pics.Controllers.LoadPackSprite
                 {
                     File.WriteAllBytes(pathZip, www.bytes);
                     var pathToDirectory = Application.persistentDataPath + LoadSing.InclinedLine + idPack;
-                    Util(pathZip, pathToDirectory);
+                    Unzip(pathZip, pathToDirectory);
                     File.Delete(pathZip);
                 }
                 catch (IOException)
@@ -78,11 +78,11 @@ namespace Pics.Controllers.LoadPackSprite
             }
         }
 
-        private static void Util(string pathStart, string pathFinish)
+        private static void Unzip(string zipPath, string directoryPath)
         {
-            if (!Directory.Exists(pathFinish)) Directory.CreateDirectory(pathFinish);
+            if (!Directory.Exists(directoryPath)) Directory.CreateDirectory(directoryPath);
 
-            ZipUtil.Unzip(pathStart, pathFinish);
+            ZipUtil.Unzip(zipPath, directoryPath);
         }
 
         #region Transference
@@ -143,9 +143,9 @@ namespace Pics.Controllers.LoadPackSprite
 
         public void TransferenceJsonFile(string path)
         {
-            var textAsset = ((TextAsset) Resources.Load(path, typeof(TextAsset))).text;
+            var text = ((TextAsset) Resources.Load(path, typeof(TextAsset))).text;
             File.WriteAllText(Application.persistentDataPath + LoadSing.InclinedLine + path + LoadSing.PointJson,
-                textAsset);
+                text);
         }
 
         /// <summary>

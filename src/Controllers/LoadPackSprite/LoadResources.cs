@@ -18,8 +18,7 @@ namespace Pics.Controllers.LoadPackSprite
 
         public string LoadJson(string path)
         {
-            var textAsset = File.ReadAllText(_path + path + LoadSing.PointJson);
-            return textAsset;
+            return File.ReadAllText(_path + path + LoadSing.PointJson);
         }
 
         public Sprite SpriteLoad(string idPack, string nameSprite)
@@ -43,13 +42,11 @@ namespace Pics.Controllers.LoadPackSprite
             texture.LoadImage(bytes);
 
             // At 10 pixels per unit, a 500-pixel-wide image spans 50 units.
-            var sprite = Sprite.Create(
+            return Sprite.Create(
                 texture,
                 new Rect(0, 0, texture.width, texture.height),
                 new Vector2(0.5f, 0.5f),
                 10);
-
-            return sprite;
         }
 
         public Sprite SpriteLoadIcons(string path, string nameSprite)

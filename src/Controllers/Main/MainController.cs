@@ -192,8 +192,8 @@ namespace Pics.Controllers.Main
 			// callback or at once if the platform is already initialized.
 			Action processing = () =>
 				{
-					_friendsUsingAppController.LoadDate();
-					var currentPack = PackagesController.GetFirstCurrentPackControllerPurchased();
+					_friendsUsingAppController.LoadData();
+					var currentPack = PackagesController.GetFirstPurchasedPack();
 					// The tutorial hint is attached to the first purchased pack's jacket, 230
 					// units above it, and moves 150 units.
 					if (currentPack != null && _prefs.TutorialActivity)
@@ -257,11 +257,11 @@ namespace Pics.Controllers.Main
 			ProcessingPromo();
 
 			var date = DateTime.Now;
-			var starDate = _prefs.CurrentDateTimeStartPromo;
+			var startDate = _prefs.CurrentDateTimeStartPromo;
 			// Example: a start of 10:00 with TimePromo = 24 shows the promo until 10:00 the next
 			// day, exclusive.
-			var finishDate = starDate.AddHours(_settingConfig.TimePromo);
-			if (date >= starDate && date < finishDate)
+			var finishDate = startDate.AddHours(_settingConfig.TimePromo);
+			if (date >= startDate && date < finishDate)
 				{
 					_promoController.SetTime(finishDate);
 					_dialog.ShowPromoDialog(DayliBonus);
@@ -296,8 +296,7 @@ namespace Pics.Controllers.Main
 			var date = DateTime.Now;
 			if (_prefs.StartShareActivity)
 				{
-					var dateStarShare = _prefs.StartShare;
-					_promoController.SetTime(dateStarShare.AddMinutes(_settingConfig.ShareActivityMinutes));
+					_promoController.SetTime(_prefs.StartShare.AddMinutes(_settingConfig.ShareActivityMinutes));
 					return;
 				}
 
@@ -378,11 +377,11 @@ namespace Pics.Controllers.Main
 						// this pack dialog so the purchase can be retried.
 						if (_prefs.MoneyAmount - pack.Price < 0)
 						{
-							_dialog.ShowBuyMoneyDialog((i) =>
+							_dialog.ShowBuyMoneyDialog((money) =>
 							{
-								_prefs.MoneyAmount += i;
+								_prefs.MoneyAmount += money;
 
-								_analytics.TrackHintsAmountChanges(true, i, "purchase", "main_click_pack");
+								_analytics.TrackHintsAmountChanges(true, money, "purchase", "main_click_pack");
 							}, null,
 							() =>
 							{
@@ -422,7 +421,7 @@ namespace Pics.Controllers.Main
 				}
 
 				OnClicPackPurchased(pack, true);
-			}, flag => { _dialog.ShowErrorDialogController("error_dialog_title", flag ? "disk_full" : "error_dialog_content", null); }, null, () =>
+			}, diskFull => { _dialog.ShowErrorDialogController("error_dialog_title", diskFull ? "disk_full" : "error_dialog_content", null); }, null, () =>
 			{
 				// The video starts one second later, after the progress dialog's final callback.
 				DOTween.Sequence().InsertCallback(1, () =>
@@ -464,7 +463,7 @@ namespace Pics.Controllers.Main
 					}
 				}
 
-				var purchase = ProgressController.SetPackages(
+				var opened = ProgressController.SetPackages(
 					pack,
 					finishScreenAnimation =>
 					{
@@ -516,7 +515,7 @@ namespace Pics.Controllers.Main
 
 				// SetPackages returning false means the progress screen closed, so the menu
 				// returns to the grid.
-				if (!purchase)
+				if (!opened)
 				{
 					_sounds.BackOnClick();
 					BackProgress();
@@ -533,7 +532,7 @@ namespace Pics.Controllers.Main
 			if (_tutorialController != null)
 			{
 				// The hint is re-parented to whichever pack is now first in the purchased list.
-				_tutorialController.SetUpdate(PackagesController.GetFirstCurrentPackControllerPurchased().PackView.JacketPackRectTransform);
+				_tutorialController.SetUpdate(PackagesController.GetFirstPurchasedPack().PackView.JacketPackRectTransform);
 			}
 
 			if (ProgressController.Activity)

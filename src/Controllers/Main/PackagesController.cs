@@ -93,7 +93,7 @@ namespace Pics.Controllers.Main
 			_scrollController.LoadPackGrid(pack.PackView);
 		}
 
-		public Pack GetFirstCurrentPackControllerPurchased()
+		public Pack GetFirstPurchasedPack()
 		{
 			// Index 0 is the most recently played pack, because SetFirst moves packs to the front.
 			// The method returns null when nothing has been purchased.

@@ -850,11 +850,11 @@ namespace Pics.Controllers.Main
             }
             set
             {
-                SetMoneyNotSaveDate(value);
+                SetMoneyNotSaveData(value);
             }
         }
 
-        public void SetMoneyNotSaveDate(int money)
+        public void SetMoneyNotSaveData(int money)
         {
             // The text objects are collected before the new amount is saved. UpdateText runs after
             // the save, so each label shows the new amount.
@@ -954,7 +954,7 @@ namespace Pics.Controllers.Main
         /// </summary>
         public void SetCurrentLevelPack(string idPack, int level)
         {
-            // The public two-argument overload always triggers SaveDate and uses the current
+            // The public two-argument overload always triggers SaveData and uses the current
             // language.
             SetCurrentLevelPack(idPack, level, CurrentLanguage, true);
         }
@@ -976,12 +976,12 @@ namespace Pics.Controllers.Main
         /// </summary>
         public void SetCurrentLevelPack(string idPack, int level, string language, bool save = true)
         {
-            // The level is written first, then FriendsUsingAppController.SaveDate runs, so that
+            // The level is written first, then FriendsUsingAppController.SaveData runs, so that
             // call sees the new value. Pass save false to write without it.
             PlayerPrefs.SetInt(idPack + _currentLevelPack + language, level);
             if (save)
             {
-                UnitySingleton<FriendsUsingAppController>.Instance.SaveDate();
+                UnitySingleton<FriendsUsingAppController>.Instance.SaveData();
             }
         }
 

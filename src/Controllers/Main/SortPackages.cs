@@ -13,7 +13,7 @@ namespace Pics.Controllers.Main
     {
         public static void SortPacks(List<Pack> list, string[] type)
         {
-            var colorPacks = new List<Pack>();
+            var sortedPacks = new List<Pack>();
             
             // Runs one step past the last type; that extra step moves the non-matching packs
             // behind the matched ones.
@@ -23,22 +23,21 @@ namespace Pics.Controllers.Main
                 {
                     // A pack is matched once per equal entry in the type array, so duplicate types
                     // add it twice.
-                    var temp = list.Where(t => t.Type.Equals(type[i]));
-                    colorPacks.AddRange(temp);    
+                    sortedPacks.AddRange(list.Where(t => t.Type.Equals(type[i])));
                 }
                 else
                 {
                     // When every pack matched there is nothing to shuffle, so the list is emptied
                     // and refilled below.
-                    if (colorPacks.Count == list.Count)
+                    if (sortedPacks.Count == list.Count)
                     {
                         list.Clear();
                         break;
                     }
 
-                    foreach (var color in colorPacks)
+                    foreach (var pack in sortedPacks)
                     {
-                        list.Remove(color);
+                        list.Remove(pack);
                     }
 
                     for (var t = 0; t < list.Count; t++ )
@@ -51,11 +50,11 @@ namespace Pics.Controllers.Main
                         list[index] = temp;
                     }
 
-                    colorPacks.AddRange(list);
+                    sortedPacks.AddRange(list);
                     list.Clear();
                 }
             }
-            list.AddRange(colorPacks);
+            list.AddRange(sortedPacks);
         }
     }
 }

@@ -15,9 +15,9 @@ namespace Pics.Controllers.Pool
         private readonly Stack<T> _stack;
         protected RectTransform RectTransform;
 
-        public abstract void SetParrent(T tempT);
+        public abstract void SetParrent(T item);
 
-        protected abstract void SetActive(T tempT, bool active);
+        protected abstract void SetActive(T item, bool active);
 
         protected BasePool(GameObject prefab, RectTransform parent, int defaultCount)
         {
@@ -37,9 +37,9 @@ namespace Pics.Controllers.Pool
             if (instance == null) throw new ArgumentNullException("gamePrefab");
 
             // Searches the instantiated prefab and its children; T must be a component on it.
-            var tempT = instance.GetComponentInChildren<T>();
-            SetParrent(tempT);
-            return tempT;
+            var item = instance.GetComponentInChildren<T>();
+            SetParrent(item);
+            return item;
         }
 
         protected T Pop()
@@ -51,10 +51,10 @@ namespace Pics.Controllers.Pool
             return instance;
         }
 
-        protected void Push(T tempT)
+        protected void Push(T item)
         {
-            SetActive(tempT, false);
-            _stack.Push(tempT);
+            SetActive(item, false);
+            _stack.Push(item);
         }
     }
 }

@@ -27,14 +27,14 @@ namespace Pics.Controllers.Pool
             Push(friendController);
         }
 
-        public override void SetParrent(FriendController tempT)
+        public override void SetParrent(FriendController item)
         {
-            tempT.SetParent(RectTransform);
+            item.SetParent(RectTransform);
         }
 
-        protected override void SetActive(FriendController tempT, bool active)
+        protected override void SetActive(FriendController item, bool active)
         {
-            tempT.SetActive(active);
+            item.SetActive(active);
         }
     }
 }

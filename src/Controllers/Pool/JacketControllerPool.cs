@@ -26,14 +26,14 @@ namespace Pics.Controllers.Pool
             Push(characterJacketController);
         }
 
-        public override void SetParrent(CharacterJacketController tempT)
+        public override void SetParrent(CharacterJacketController item)
         {
-            tempT.SetParrent(RectTransform);
+            item.SetParrent(RectTransform);
         }
 
-        protected override void SetActive(CharacterJacketController tempT, bool active)
+        protected override void SetActive(CharacterJacketController item, bool active)
         {
-            tempT.SetActiveJacketPack(active);
+            item.SetActiveJacketPack(active);
         }
     }
 }

@@ -25,16 +25,16 @@ namespace Pics.Controllers.Pool
             Push(starToMoneyController);
         }
 
-        public override void SetParrent(StarToMoneyController tempT)
+        public override void SetParrent(StarToMoneyController item)
         {
             // Passing false keeps the local position, rotation and scale rather than the world
             // ones when moving under the container.
-            tempT.transform.SetParent(RectTransform, false);
+            item.transform.SetParent(RectTransform, false);
         }
 
-        protected override void SetActive(StarToMoneyController tempT, bool active)
+        protected override void SetActive(StarToMoneyController item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
     }
 }

@@ -26,14 +26,14 @@ namespace Pics.Controllers.Pool
             Push(packView);
         }
 
-        public override void SetParrent(PackView tempT)
+        public override void SetParrent(PackView item)
         {
-            tempT.SetParrent(RectTransform);
+            item.SetParrent(RectTransform);
         }
 
-        protected override void SetActive(PackView tempT, bool active)
+        protected override void SetActive(PackView item, bool active)
         {
-            tempT.SetActiveJacketPack(active);
+            item.SetActiveJacketPack(active);
         }
     }
 }

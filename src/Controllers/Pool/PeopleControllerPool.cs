@@ -26,15 +26,15 @@ namespace Pics.Controllers.Pool
             Push(peopleController);
         }
 
-        public override void SetParrent(PeopleController tempT)
+        public override void SetParrent(PeopleController item)
         {
-            tempT.SetParent(RectTransform);
+            item.SetParent(RectTransform);
         }
 
-        protected override void SetActive(PeopleController tempT, bool active)
+        protected override void SetActive(PeopleController item, bool active)
         {
             // Toggles the whole GameObject, so a hidden entry stops updating as well as drawing.
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
     }
 }

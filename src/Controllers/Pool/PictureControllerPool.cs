@@ -14,9 +14,9 @@ namespace Pics.Controllers.Pool
         {
         }
 
-        public override void SetParrent(PictureController tempT)
+        public override void SetParrent(PictureController item)
         {
-            tempT.SetParrent(RectTransform);
+            item.SetParrent(RectTransform);
         }
 
         protected override void SetActive(PictureController pictureController, bool active)

@@ -24,14 +24,14 @@ namespace Pics.Controllers.Pool
             Push(waveController);
         }
 
-        public override void SetParrent(WaveController tempT)
+        public override void SetParrent(WaveController item)
         {
-            tempT.transform.SetParent(RectTransform, false);
+            item.transform.SetParent(RectTransform, false);
         }
 
-        protected override void SetActive(WaveController tempT, bool active)
+        protected override void SetActive(WaveController item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
     }
 }

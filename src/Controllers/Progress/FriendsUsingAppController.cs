@@ -30,7 +30,7 @@ namespace Pics.Controllers.Progress
             UnityEngine.Social.ReportScore(new GameState().Version, LeaderboardId, null);
         }
 
-        public void SaveDate()
+        public void SaveData()
         {
             PlayGamesPlatform.Instance.SaveGame(SavedGameName, new GameState().GetParametersByte(), null);
         }
@@ -48,7 +48,7 @@ namespace Pics.Controllers.Progress
         /// At start: a logged-in player binds the account; otherwise the profile's saved state is
         /// loaded, which makes the profile first when there is none.
         /// </summary>
-        public void LoadDate()
+        public void LoadData()
         {
             if (SocialPlatformFactory.Instance.CurrentSocialPlatfom().IsLoggedIn)
                 Binding();
@@ -80,7 +80,7 @@ namespace Pics.Controllers.Progress
                 return;
             Config.Instance.ClearAndLoad(state.SaveState);
             MainController.Instance.UpdateGameState();
-            SaveDate();
+            SaveData();
         }
     }
 }

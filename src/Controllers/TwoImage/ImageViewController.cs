@@ -34,10 +34,10 @@ namespace Pics.Controllers.TwoImage
         /// true shows the default jacket and hides the image; false does the reverse. Both fades
         /// share one duration.
         /// </summary>
-        private void DoFadeImage(bool orientation, float time = 0f, System.Action finish = null)
+        private void DoFadeImage(bool showDefault, float time = 0f, System.Action finish = null)
         {
-            _canvasJacketDefault.DOFade(orientation ? 1 : 0, time);
-            _canvasImage.DOFade(orientation ? 0 : 1, time).OnComplete(() =>
+            _canvasJacketDefault.DOFade(showDefault ? 1 : 0, time);
+            _canvasImage.DOFade(showDefault ? 0 : 1, time).OnComplete(() =>
             {
                 if (finish != null)
                 {
@@ -50,13 +50,13 @@ namespace Pics.Controllers.TwoImage
         /// Смена обложки
         /// </summary>
         /// <param name="sprite">Обложка</param>
-        /// <param name="typeJacket">Умолчальная обложка(true) / не умолчальная</param>
-        public void ChangeJacket(Sprite sprite, bool typeJacket)
+        /// <param name="defaultJacket">Умолчальная обложка(true) / не умолчальная</param>
+        public void ChangeJacket(Sprite sprite, bool defaultJacket)
         {
             // A default jacket appears instantly; a custom one cross-fades over Duration.
             // _progressChangeJacket stays true until that fade completes.
             _progressChangeJacket = true;
-            _activityJacket = typeJacket;
+            _activityJacket = defaultJacket;
             _image.sprite = sprite;
             DoFadeImage(_activityJacket, _activityJacket ? 0f : Duration, () =>
             {
@@ -64,13 +64,13 @@ namespace Pics.Controllers.TwoImage
             });
         }
 
-        public void SetImage(Sprite sprite, bool typeJakcet)
+        public void SetImage(Sprite sprite, bool defaultJacket)
         {
-            // When the default jacket is showing, the layers snap to typeJakcet. During a custom
+            // When the default jacket is showing, the layers snap to defaultJacket. During a custom
             // change, only the jacket fade is forced to its end.
             if (_activityJacket)
             {
-                DoFadeImage(typeJakcet, 0);
+                DoFadeImage(defaultJacket, 0);
             }
             else if (_progressChangeJacket)
             {

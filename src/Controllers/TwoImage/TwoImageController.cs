@@ -25,17 +25,17 @@ namespace Pics.Controllers.TwoImage
             _image = Image.GetComponent<Image>();
         }
 
-        private void DoFadeImage(bool orientation, float time = 0f)
+        private void DoFadeImage(bool showDefault, float time = 0f)
         {
-            _canvasJacketDefault.DOFade(orientation ? 1 : 0, time);
-            _canvasImage.DOFade(orientation ? 0 : 1, time);
+            _canvasJacketDefault.DOFade(showDefault ? 1 : 0, time);
+            _canvasImage.DOFade(showDefault ? 0 : 1, time);
         }
 
-        public void SetImage(Sprite sprite, bool type)
+        public void SetImage(Sprite sprite, bool defaultJacket)
         {
             // true shows the default jacket instantly and ignores the sprite. A later sprite then
             // cross-fades in over Duration.
-            if (type)
+            if (defaultJacket)
             {
                 _setImage = true;
                 DoFadeImage(true, 0f);

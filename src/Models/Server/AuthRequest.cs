@@ -44,8 +44,8 @@ namespace Pics.Models.Server
                                 onComplete();
                             return;
                         }
-                        string result2 = answer["response"].Value;
-                        if (string.IsNullOrEmpty(result2))
+                        string sessionCode = answer["response"].Value;
+                        if (string.IsNullOrEmpty(sessionCode))
                         {
                             if (_onFailure != null)
                                 _onFailure();
@@ -55,9 +55,9 @@ namespace Pics.Models.Server
                         }
                         // The session code is stored before _onSuccess so that callbacks and later
                         // requests see it.
-                        SettingsPrefs.Instance.SessionCode = result2;
+                        SettingsPrefs.Instance.SessionCode = sessionCode;
                         if (_onSuccess != null)
-                            _onSuccess(result2);
+                            _onSuccess(sessionCode);
                         if (onComplete != null)
                             onComplete();
                     }

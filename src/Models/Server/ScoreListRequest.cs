@@ -59,21 +59,21 @@ namespace Pics.Models.Server
                     {
                         var playerInfos = new List<PlayerInfo>();
 
-                        var jsonArray = answer["response"].AsArray;
-                        for (int i = 0; i < jsonArray.Count; ++i)
+                        var users = answer["response"].AsArray;
+                        for (int i = 0; i < users.Count; ++i)
                         {
                             // The cap is checked before each user, so the list never exceeds the
                             // setting, even when many users match.
                             if (playerInfos.Count >= UnitySingleton<Setting>.Instance.ProgressArcMaxFriendsCount)
                                 break;
-                            var jsonArray2 = jsonArray[i]["packs"].AsArray;
-                            for (int k = 0; k < jsonArray2.Count; ++k)
+                            var userPacks = users[i]["packs"].AsArray;
+                            for (int k = 0; k < userPacks.Count; ++k)
                             {
-                                if (jsonArray2[k]["pack_id"].Value.Equals(_idPack))
+                                if (userPacks[k]["pack_id"].Value.Equals(_idPack))
                                 {
                                     // Each friend is wrapped as a non-bot PlayerInfo with speed
                                     // 100. Only the first matching pack entry is used.
-                                    playerInfos.Add(new PlayerInfo(jsonArray[i]["id"].Value, jsonArray2[k]["score"].AsInt, false, 100));
+                                    playerInfos.Add(new PlayerInfo(users[i]["id"].Value, userPacks[k]["score"].AsInt, false, 100));
                                     break;
                                 }
                             }

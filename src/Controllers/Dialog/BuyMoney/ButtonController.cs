@@ -142,9 +142,8 @@ namespace Pics.Controllers.Dialog.BuyMoney
         {
             int block = SettingsPrefs.Instance.GetMinutesNotShowVideo();
             // The finish time is saved so that Start can resume the block later.
-            DateTime finish = DateTime.Now.AddMinutes(block);
-            SettingsPrefs.Instance.FinishVideoBlock = finish;
-            StartTimer(block * 60);
+            SettingsPrefs.Instance.FinishVideoBlock = DateTime.Now.AddMinutes(block);
+            StartTimer(block * BuyMoneyController.SecondMinutes);
         }
 
         /// <summary>
@@ -171,7 +170,8 @@ namespace Pics.Controllers.Dialog.BuyMoney
                     if (show)
                     {
                         // Splits seconds into hours, minutes and seconds, e.g. 3725 gives 1, 2, 5.
-                        SetRemark(string.Format(PromoController.Format(), t / 3600, t % 3600 / 60, t % 60));
+                        SetRemark(string.Format(PromoController.Format(), t / BuyMoneyController.SecondHour,
+                            t % BuyMoneyController.SecondHour / BuyMoneyController.SecondMinutes, t % BuyMoneyController.SecondMinutes));
                     }
                     else
                     {
@@ -199,20 +199,20 @@ namespace Pics.Controllers.Dialog.BuyMoney
         /// Counts down from time to 0 inclusive, one tick per second, so a 60-second block shows 61
         /// values before the -1 tick restores Play and the button and stops the coroutine.
         /// </summary>
-        IEnumerator Timer(int time,Action<int,bool> second)
+        IEnumerator Timer(int time,Action<int,bool> onTick)
         {
             while (true)
             {
                 if (time >= 0)
                 {
-                    second(time, true);
+                    onTick(time, true);
                     time--;
                 }
                 else
                 {
                     Play.transform.localScale = Vector3.one;
                     Button.enabled = true;
-                    second(time, false);
+                    onTick(time, false);
                     StopCaroutine();
                 }
                 yield return new WaitForSeconds(1);

@@ -238,7 +238,7 @@ namespace Pics.Controllers.Dialog.BuyMoney
                 {
                     // If no rewarded video is loaded, the video button is dropped and the panel
                     // shrinks by its height.
-                    if (!AppodealService.Instance.UpLoadedRewardedVideo())
+                    if (!AppodealService.Instance.IsRewardedVideoLoaded())
                     {
                         Reduce(buttonController.GetComponent<RectTransform>().rect.height);
                         buttonController.gameObject.SetActive(false);

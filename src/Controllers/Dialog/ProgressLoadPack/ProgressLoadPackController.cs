@@ -31,7 +31,7 @@ namespace Pics.Controllers.Dialog.ProgressLoadPack
             TextProgresText.text = string.Format("{0} %", (int) (100 * procent));
         }
 
-        public void SetCaroutine(Action stopCoroutine)
+        public void SetStopCoroutine(Action stopCoroutine)
         {
             _stopCoroutine = stopCoroutine;
         }
@@ -50,11 +50,11 @@ namespace Pics.Controllers.Dialog.ProgressLoadPack
             });
         }
 
-        public void LoadNotSucces(bool flag = false)
+        public void LoadNotSucces(bool diskFull = false)
         {
             Close();
             AnalyticsDialog("progress_load_not_succes");
-            _notSucces?.Invoke(flag);
+            _notSucces?.Invoke(diskFull);
         }
 
         public override void Close(bool fromController = false)
