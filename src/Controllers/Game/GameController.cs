@@ -327,19 +327,26 @@ namespace Pics.Controllers.Game {
         }
 
         /// <summary>
-        /// Kills any pending shine start and any running pass first, so only one delay is waiting
+        /// Stops any pending shine start and any running pass first, so only one delay is waiting
         /// at a time.
         /// </summary>
         public void RestartEffector() {
-            if(_sequenceEffector!=null) {
-                _sequenceEffector.Kill();
-            }
+            StopEffector();
+            StartEffector();
+        }
+
+        /// <summary>
+        /// Stops the running pass and the pending start, and puts the shine back at its start.
+        /// </summary>
+        private void StopEffector() {
             if(_coroutineEffector!=null) {
                 StopCoroutine(_coroutineEffector);
                 _coroutineEffector = null;
-                Effector.YOffset = -1;
             }
-            StartEffector();
+            if(_sequenceEffector!=null) {
+                _sequenceEffector.Kill();
+            }
+            Effector.YOffset = -1;
         }
 
         /// <summary>
@@ -633,14 +640,7 @@ namespace Pics.Controllers.Game {
             if (Sequence.ButtonPressed) {
                 return;
             }
-            if(_coroutineEffector!=null) {
-                StopCoroutine(_coroutineEffector);
-                _coroutineEffector = null;
-            }
-            if(_sequenceEffector!=null) {
-                _sequenceEffector.Kill();
-            }
-            Effector.YOffset = -1;
+            StopEffector();
             // Saves the reveal circles and the opened-letter count only while a level is live;
             // after a win Succes has already cleared them.
             if (ActivityGame) {
